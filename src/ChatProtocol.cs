@@ -1,0 +1,747 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Sockets;
+using System.Text;
+
+
+/// <summary>
+/// Line-based client for the chat server over a raw TCP socket. Outgoing commands are UTF-8 text
+/// ending in "\n", and incoming messages end in '#'. Within a command, '%' separates the command
+/// code from its parts and '@' separates parameters. Update must be called regularly to drain the
+/// socket.
+/// </summary>
+public class ChatProtocol
+{
+    public bool IsDebug;
+
+    public bool IsConnected
+    {
+        get
+        {
+            if (s != null)
+                return s.Connected;
+            else
+                return false;
+        }
+    }
+    public string lastUserWhispered = string.Empty;
+    public string port = "1";
+
+    /// <summary>
+    /// Static, so the greeting appears only once per run, not on every reconnect or new instance.
+    /// </summary>
+    private static bool showWelcomeMessage;
+
+    private Socket s;
+    private byte eofMsgCode;
+
+    private List<byte> buffer;
+
+    /// <summary>
+    /// Tried in registration order. The first parser whose TryParse returns true handles the
+    /// message, so order matters where formats overlap.
+    /// </summary>
+    private List<ChatProtocolParser> parsers = new List<ChatProtocolParser>();
+
+    /// <summary>
+    /// Maps each known channel to its server room id. It is filled only from server messages
+    /// (fleet, system/open and dynamic room updates), and a channel missing here cannot be sent to.
+    /// </summary>
+    private Dictionary<Chat.ChannelName, int> id = new Dictionary<Chat.ChannelName, int>();
+
+    /// <summary>
+    /// In outgoing text each separator character is replaced by its name, and incoming text is
+    /// restored, so user text cannot break the framing. The names contain none of the separator
+    /// characters, so the order of replacement does not matter.
+    /// </summary>
+    private Dictionary<string, string> separators = new Dictionary<string, string>();
+
+    static ChatProtocol()
+    {
+        showWelcomeMessage = true;
+    }
+
+    private bool initialized;
+    
+    /// <summary>
+    /// The flag stops repeated calls from registering parsers twice or making separators.Add throw
+    /// on an existing key.
+    /// </summary>
+    public void Initialize()
+    {
+        if (!initialized)
+        {
+            //status init
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes("#");
+            // '#' is ASCII and therefore a single UTF-8 byte; Update splits frames on it.
+            eofMsgCode = bytes[0];
+            
+
+            //parsers init
+            parsers.Add(new ChatLoggedIn());
+            parsers.Add(new ChatLoginFailureBanLogin());
+            parsers.Add(new ChatLoginFailure());
+
+
+            parsers.Add(new ChatTextYouWhispered());
+            parsers.Add(new ChatTextWhisperedToYou());
+            parsers.Add(new ChatTextWhisperedToYouEx());
+            parsers.Add(new ChatTextMessage());
+            parsers.Add(new ChatTextMessageModerator());
+            parsers.Add(new ChatTextMessageClanTag());
+            parsers.Add(new ChatTextSendFailure());
+
+
+            parsers.Add(new ChatFleetChannelUpdate());
+            parsers.Add(new ChatSystemOpenChannelsUpdate());
+            parsers.Add(new ChatDynamicRoomCreated());
+            parsers.Add(new ChatDynamicRoomClosed());
+            parsers.Add(new ChatKickBan());
+
+
+            separators.Add("MSG_SEPERATOR", "%");
+            separators.Add("PARAM_SEPERATOR", "@");
+            separators.Add("ATRIBUTE_SEPERATOR", "|");
+            separators.Add("OBJECT_SEPERATOR", "}");
+            separators.Add("LINE_SEPERATOR", "#");
+                        
+            initialized = true;
+        }
+    }
+
+    public void Connect(string userName, uint userId)
+    {
+        // A fresh buffer discards any partial frame left over from an earlier connection.
+        buffer = new List<byte>();
+        try
+        {
+            if (IsDebug)
+            {
+                Log.Add("chat protocol: trying to establish connection to a server...");
+            }
+            s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            
+            if (IsDebug) Log.Add("Chat url: " + Game.Me.ChatserverUrl);
+
+            string ip = "chat-server.example";
+
+            Int32 port = 27061;
+
+            s.Connect(ip, port);            
+            
+            if (!s.Connected)
+                Game.ChatStorage.Danger(Gui.BsgoLocalization.Get("%$bgo.chat.message_protocol_connection_failure%"));
+
+
+            // Login is sent only when ChatProjectID is non-zero and ChatSessionId is not "-1".
+            // Otherwise the socket stays open and no login is sent.
+            if ((Game.Me.ChatProjectID != 0) && (Game.Me.ChatSessionId != "-1"))
+            {
+                SendLoginRequest(userName, userId);
+            }
+        }
+        catch (Exception exc)
+        {
+            // Failures, including an unreachable host, are reported in the chat window and the
+            // Unity log rather than thrown to the caller.
+            Game.ChatStorage.Danger(Gui.BsgoLocalization.Get("%$bgo.chat.message_protocol_connection_failure%"));
+            Game.ChatStorage.Danger("Exception happened: " + exc.Message);
+
+            UnityEngine.Debug.LogError("Exception happened: " + exc.Message);
+        }
+    }
+
+    public void Disconnect()
+    {
+        // Update and SendString both check IsConnected first, so clearing s and buffer here stops
+        // them.
+        if (s != null)
+            s.Close();
+        s = null;
+        buffer = null;
+    }
+
+    /// <summary>
+    /// Login command "bu" sends ten '@'-separated fields after "bu%-1%". The faction is sent as 1
+    /// for Colonial and 2 for any other faction.
+    /// </summary>
+    public void SendLoginRequest(string userName, uint userId)
+    {
+        int factionId = Game.Me.Faction == Faction.Colonial ? 1 : 2;
+        // '@' separates the login parameters, so it is encoded in the session id the same way
+        // EncodeText encodes it.
+        string sessionId = Game.Me.ChatSessionId.Replace("@", "PARAM_SEPERATOR");
+        
+        SendString("bu%"
+            + "-1%"
+            + userName + "@"
+            + userId.ToString() + "@"
+            + sessionId + "@"
+            + Game.Me.ChatProjectID + "@"
+            + Game.ChatLanguage + "@"
+            + "noclan@"
+            + "2.3.0" + "@"
+            + "0@"
+            + factionId + "@"
+            + "1");
+    }
+
+    private void SendGetRoomList()
+    {
+        SendString("bx%-1");
+    }
+
+    private void SendJoinRoom(Chat.ChannelName channel)
+    {
+        if (id.ContainsKey(channel))
+        {
+            // The room id carries a trailing '@', as in "bz%-1%42@".
+            SendString("bz%-1%" + id[channel].ToString() + "@");
+        }
+        else
+        {
+            Log.Info("Room: " + channel + ", not exists");
+        }
+    }
+
+    /// <summary>
+    /// Sends room text. Nothing goes out when disconnected or when the channel has no room id yet;
+    /// in that case the player gets a notice for that channel. Fleet channels also need a
+    /// "consumable_radio" that can be activated.
+    /// </summary>
+    public void SendText(string text, Chat.ChannelName channel)
+    {
+        if (!IsConnected)
+        {
+            Game.ChatStorage.Danger(Gui.BsgoLocalization.Get("%$bgo.chat.message_protocol_unavailable%", channel));
+            return;
+        }
+        if (!id.ContainsKey(channel))
+        {
+            if (channel == Chat.ChannelName.Squadron)
+            {
+                Game.ChatStorage.SystemSaysSquadron(Gui.BsgoLocalization.Get("%$bgo.etc.have_no_party%"));
+            }
+            else if (channel == Chat.ChannelName.Wing)
+            {
+                Game.ChatStorage.SystemSaysWing(Gui.BsgoLocalization.Get("%$bgo.etc.have_no_wing%"));
+            }
+            else if (channel == Chat.ChannelName.Officer)
+            {
+                Game.ChatStorage.SystemSaysWing(Gui.BsgoLocalization.Get("%$bgo.etc.have_no_officer%"));
+            }
+            else
+            {
+                Game.ChatStorage.SystemSays(Gui.BsgoLocalization.Get("%$bgo.etc.room_is_unavailable%", channel.Name));
+            }
+            return;
+        }
+        if ((channel == Chat.ChannelName.FleetLocal) || (channel == Chat.ChannelName.FleetGlobal))
+        {
+            if (!Game.Me.Hold.HaveConsumableToActivate("consumable_radio"))
+            {
+                if (!id.ContainsKey(channel))
+                {
+                    Log.Add("Fleet channel not found, this signals about protocol error");
+                    Game.ChatStorage.Danger(Gui.BsgoLocalization.Get("%$bgo.etc.room_is_unavailable%", channel));
+                }
+                OnFleetMessageSendFailed();
+                return;
+            }
+        }
+
+        foreach (Chat.ChannelName ch in id.Keys)
+        {
+            if (ch == channel)
+            {
+                // Wire form: "a%<room id>%<encoded text>@".
+                SendString("a%" + id[ch].ToString() + "%" + EncodeText(text) + "@");
+                break;
+            }
+        }
+    }
+
+    public void OnFleetMessageSendFailed()
+    {
+        Game.ChatStorage.Ouch(Gui.BsgoLocalization.Get("%$bgo.etc.you_lack_the_radio_transmission%"));
+    }
+
+    /// <summary>
+    /// A whisper is sent as room text beginning with "/w &lt;user&gt; " through the given channel's
+    /// room, so that channel must already have a room id.
+    /// </summary>
+    public void SendTextWhisper(string userName, string text, Chat.ChannelName channel)
+    {
+        foreach (Chat.ChannelName ch in id.Keys)
+        {
+            if (ch == channel)
+            {
+                SendString("a%" + id[ch].ToString() + "%/w " + userName + " " + EncodeText(text) + "@");
+                return;
+            }
+        }
+        Log.Add("there are no channels available, this is serious protocol error");
+        Game.ChatStorage.SystemSays(Gui.BsgoLocalization.Get("%$bgo.etc.cannot_whisper%"));
+    }
+
+    private string EncodeText(string text)
+    {
+        string output = text;
+        foreach (KeyValuePair<string, string> pair in separators)
+        {
+            output = output.Replace(pair.Value, pair.Key);
+        }
+        return output;
+    }
+
+    private string DecodeText(string text)
+    {
+        string output = text;
+        foreach (KeyValuePair<string, string> pair in separators)
+        {
+            output = output.Replace(pair.Key, pair.Value);
+        }
+        return output;
+    }
+
+    private void SendString(string str)
+    {
+        if (!IsConnected)
+        {
+            return;
+        }
+        try
+        {
+            if (IsDebug)
+            {                
+                // The login request is logged only by its code, which keeps the session id out of
+                // the debug log.
+                Log.Add("Chat proto, sends:" + (str.StartsWith("bu%") ? "bu%<login request>" : str));
+            }
+            str += "\n";//0A
+            byte[] b = System.Text.Encoding.UTF8.GetBytes(str);
+            // A short send is only logged; the remaining bytes are not resent.
+            if (s.Send(b) != b.Length)
+                Log.Add("bytes send to server is less, than length of buffer");
+        }
+        catch (Exception exc)
+        {
+            Log.Add("Exception happened:" + exc.Message);
+        }
+    }
+
+    /// <summary>
+    /// Takes whatever the socket already holds and dispatches every complete '#'-terminated
+    /// message. An incomplete tail stays in buffer until more bytes arrive.
+    /// </summary>
+    public void Update()
+    {
+        if (!IsConnected) return;
+
+        int available = s.Available;
+        if (available > 0)
+        {
+            byte[] receiveBufferPortion = new byte[available];
+            int numberOfBytesReceived = s.Receive(receiveBufferPortion, available, SocketFlags.None);
+            for (int i = 0; i < numberOfBytesReceived; i++)
+            {
+                // Zero bytes are dropped before framing.
+                if (receiveBufferPortion[i] != 0)
+                {
+                    buffer.Add(receiveBufferPortion[i]);
+                }
+            }
+            
+            int eofPosition = -1;
+            string message;
+            // Scans from the start for the first '#', removes that frame including the '#', and
+            // dispatches it. It then rescans, because RemoveRange shifts the remaining bytes, and
+            // stops when no '#' is left. Splitting on this byte suits UTF-8, where bytes of
+            // multibyte characters are never below 0x80.
+            do
+            {
+                eofPosition = -1;
+                for (int i = 0; i < buffer.Count; i++)
+                {
+                    if (buffer[i] == eofMsgCode)
+                    {
+                        eofPosition = i;
+                        byte[] sb = new byte[eofPosition + 1];
+
+                        buffer.CopyTo(0, sb, 0, eofPosition + 1);
+
+                        buffer.RemoveRange(0, eofPosition + 1);
+                        message = System.Text.Encoding.UTF8.GetString(sb);
+
+                        if (IsDebug)
+                        {
+                            Log.Add("ChatProto, read string:>" + message + "<");
+                        }
+
+                        for (int j = 0; j < parsers.Count; j++)
+                        {
+                            // Only the first matching parser handles a message. A message that no
+                            // parser accepts is dropped without notice.
+                            if (parsers[j].TryParse(message))
+                            {
+                                OnMessage(parsers[j]);
+                                break;
+                            }
+                        }
+                        break;
+                    }
+                }
+            } while (eofPosition != -1);
+        }
+    }
+
+    /// <summary>
+    /// Reacts to a parsed message by casting to the concrete parser type and reading its fields.
+    /// Any type not handled here is shown as a developer error.
+    /// </summary>
+    private void OnMessage(ChatProtocolParser msg)
+    {
+        switch (msg.type)
+        {
+            case ChatProtocolParserType.LoginOk:
+                {
+                    SendGetRoomList();
+
+                    if (showWelcomeMessage)
+                    {
+                        Game.ChatStorage.Greetings(Gui.BsgoLocalization.Get("%$bgo.etc.welcome_to_battlestar_galactica_online%"));
+                        showWelcomeMessage = false;
+                    }
+
+                    CommunityProtocol.GetProtocol().SendChatIsConnected(Game.Me.ChatSessionId);
+                    break;
+                }
+            case ChatProtocolParserType.LoginFailureAuthenticationFail:
+                {
+                    CommunityProtocol.GetProtocol().SendChatAuthenticationFail(Game.Me.ChatSessionId);
+                    break;
+                }
+            case ChatProtocolParserType.LoginFailureBanLogin:
+                {
+                    Game.ChatStorage.Danger(Gui.BsgoLocalization.Get("%$bgo.chat.message_protocol_unavailable%"));
+                    Game.ChatStorage.Ouch(Gui.BsgoLocalization.Get("%$bgo.etc.your_account_has_been_banned%"));
+                    Game.ChatStorage.SystemSays(Gui.BsgoLocalization.Get("%$bgo.etc.ban_expires%", ((ChatLoginFailureBanLogin)msg).endDate));
+                    break;
+                }
+            case ChatProtocolParserType.LoginFailureBanIp:
+                {
+                    Game.ChatStorage.Danger(Gui.BsgoLocalization.Get("%$bgo.chat.message_protocol_unavailable%"));
+                    Game.ChatStorage.Danger(Gui.BsgoLocalization.Get("%$bgo.etc.your_ip_has_been_banned%"));
+                    break;
+                }
+            case ChatProtocolParserType.LoginFailureWrongChatVersion:
+                {
+                    Game.ChatStorage.Danger(Gui.BsgoLocalization.Get("%$bgo.chat.message_protocol_unavailable%"));
+                    Game.ChatStorage.Danger(Gui.BsgoLocalization.Get("%$bgo.chat.message_protocol_version_is_incorrect%"));
+                    break;
+                }
+            case ChatProtocolParserType.FleetChannelUpdate:
+                {
+                    ChatFleetChannelUpdate m = (ChatFleetChannelUpdate)msg;
+                    // Removed before Add because Dictionary.Add throws on an existing key. A null
+                    // side leaves that channel without a room, and SendJoinRoom then only logs it.
+                    id.Remove(Chat.ChannelName.FleetLocal);
+                    id.Remove(Chat.ChannelName.FleetGlobal);
+                    if (m.Local != null)
+                    {
+                        id.Add(Chat.ChannelName.FleetLocal, m.Local.id);
+                    }
+                    if (m.Global != null)
+                    {
+                        id.Add(Chat.ChannelName.FleetGlobal, m.Global.id);
+                    }
+                    SendJoinRoom(Chat.ChannelName.FleetLocal);
+                    SendJoinRoom(Chat.ChannelName.FleetGlobal);
+
+                    break;
+                }
+            case ChatProtocolParserType.Text:
+                {
+                    ChatTextMessage m = (ChatTextMessage)msg;
+                    // Returning here skips the rest of OnMessage, just as break would.
+                    if (Game.Me.Friends.IsIgnored(m.userName))
+                        return;
+                    if (id.ContainsValue(m.roomId))
+                    {
+                        // The placeholder only satisfies definite assignment; the ContainsValue
+                        // check guarantees the loop replaces it. If several channels share the
+                        // room id, the last one enumerated wins.
+                        Chat.ChannelName ch = new Chat.ChannelName(-1, "this is for compiler");
+                        foreach (KeyValuePair<Chat.ChannelName, int> pair in id)
+                        {
+                            if (pair.Value == m.roomId)
+                            {
+                                ch = pair.Key;
+                            }
+                        }
+                        string decodedText = DecodeText(m.text);
+                        Game.ChatStorage.Proto(ch, m.userName, decodedText);
+                    }
+                    break;
+                }
+            case ChatProtocolParserType.TextFromModerator:
+                {
+                    ChatTextMessageModerator m = (ChatTextMessageModerator)msg;
+                    if (Game.Me.Friends.IsIgnored(m.userName))
+                        return;
+
+                    if (id.ContainsValue(m.roomId))
+                    {
+                        Chat.ChannelName ch = new Chat.ChannelName(-1, "this is for compiler");
+                        foreach (KeyValuePair<Chat.ChannelName, int> pair in id)
+                        {
+                            if (pair.Value == m.roomId)
+                            {
+                                ch = pair.Key;
+                            }
+                        }
+                        string decodedText = DecodeText(m.text);
+                        Game.ChatStorage.Mod(ch, m.userName, decodedText);
+                    }
+                    break;
+                }
+            case ChatProtocolParserType.TextClanTagged:
+                {
+                    ChatTextMessageClanTag m = (ChatTextMessageClanTag)msg;
+                    if (Game.Me.Friends.IsIgnored(m.userName))
+                        return;
+
+                    if (id.ContainsValue(m.roomId))
+                    {
+                        Chat.ChannelName ch = new Chat.ChannelName(-1, "this is for compiler");
+                        foreach (KeyValuePair<Chat.ChannelName, int> pair in id)
+                        {
+                            if (pair.Value == m.roomId)
+                            {
+                                ch = pair.Key;
+                            }
+                        }
+                        string decodedText = DecodeText(m.text);
+                        Game.ChatStorage.Proto(ch, m.userName, decodedText);
+                    }
+                    break;
+                }
+            case ChatProtocolParserType.TextYouWhisper:
+                {
+                    // no check for ignored cause it's from you and you should have whispered only to non-ignored
+                    ChatTextYouWhispered m = (ChatTextYouWhispered)msg;
+                    string decodedText = DecodeText(m.text);
+                    Game.ChatStorage.Whisper(Game.Me.Name, decodedText, m.receiverName);
+                    break;
+                }
+            case ChatProtocolParserType.TextWhisperToYou:
+                {
+                    ChatTextWhisperedToYou m = (ChatTextWhisperedToYou)msg;
+                    if (Game.Me.Friends.IsIgnored(m.userName))
+                        return;
+                    string decodedText = DecodeText(m.text);
+                    Game.ChatStorage.WhisperedToYou(m.userName, decodedText);
+                    lastUserWhispered = m.userName;
+                    break;
+                }
+            case ChatProtocolParserType.TextFailureCannotWhisperSelf:
+                {
+                    Game.ChatStorage.Ouch(Gui.BsgoLocalization.Get("%$bgo.chat.message_protocol_cannot_whisper_self%"));
+
+                    break;
+                }
+            case ChatProtocolParserType.TextFailureBan:
+                {
+                    Game.ChatStorage.Danger(Gui.BsgoLocalization.Get("%$bgo.chat.message_protocol_unavailable%"));
+                    Game.ChatStorage.Ouch(Gui.BsgoLocalization.Get("%$bgo.etc.you_has_been_banned%"));
+
+                    break;
+                }
+            case ChatProtocolParserType.TextFailureKick:
+                {
+                    Game.ChatStorage.SystemSays(Gui.BsgoLocalization.Get("%$bgo.etc.your_message_has_been_declined%"));
+
+                    break;
+                }
+            case ChatProtocolParserType.TextFailureFlood:
+                {
+                    Game.ChatStorage.SystemSays(Gui.BsgoLocalization.Get("%$bgo.etc.you_are_flooding_chat%"));
+                    break;
+                }
+            case ChatProtocolParserType.TextFailureUserNotExists:
+                {
+                    Game.ChatStorage.Ouch(Gui.BsgoLocalization.Get("%$bgo.etc.user_not_exists%"));
+                    break;
+                }
+            case ChatProtocolParserType.SystemOpenChannelsUpdate:
+                {
+                    ChatSystemOpenChannelsUpdate m = (ChatSystemOpenChannelsUpdate)msg;
+                    // Cleared first for the same reason as the fleet update: Add throws on an
+                    // existing key.
+                    id.Remove(Chat.ChannelName.OpenLocal);
+                    id.Remove(Chat.ChannelName.SystemLocal);
+                    id.Remove(Chat.ChannelName.OpenGlobal);
+                    id.Remove(Chat.ChannelName.SystemGlobal);
+                    if (m.SystemLocal != null)
+                    {
+                        id.Add(Chat.ChannelName.SystemLocal, m.SystemLocal.id);
+                    }
+                    if (m.SystemGlobal != null)
+                    {
+                        id.Add(Chat.ChannelName.SystemGlobal, m.SystemGlobal.id);
+                    }
+                    if (m.OpenLocal != null)
+                    {
+                        id.Add(Chat.ChannelName.OpenLocal, m.OpenLocal.id);
+                    }
+                    if (m.OpenGlobal != null)
+                    {
+                        id.Add(Chat.ChannelName.OpenGlobal, m.OpenGlobal.id);
+                    }
+                    if (IsDebug)
+                    {
+                        StringBuilder sb = new StringBuilder();
+                        sb.Append("[chat] received SystemOpenChannelsUpdate: sector.SystemLocal = ");
+                        if (m.SystemLocal == null)
+                        {
+                            sb.Append("*null*");
+                        }
+                        else
+                        {
+                            sb.Append(m.SystemLocal);
+                        }
+                        sb.Append("; sector.SystemGlobal = ");
+                        if (m.SystemGlobal == null)
+                        {
+                            sb.Append("*null*");
+                        }
+                        else
+                        {
+                            sb.Append(m.SystemGlobal);
+                        }
+                        sb.Append("; sector.OpenLocal = ");
+                        if (m.OpenLocal == null)
+                        {
+                            sb.Append("*null*");
+                        }
+                        else
+                        {
+                            sb.Append(m.OpenLocal);
+                        }
+                        sb.Append("; sector.OpenGlobal = ");
+                        if (m.OpenGlobal == null)
+                        {
+                            sb.Append("*null*");
+                        }
+                        else
+                        {
+                            sb.Append(m.OpenGlobal);
+                        }
+                        sb.Append(".");
+                        Log.Add(sb.ToString());
+                    }
+                    break;
+                }
+            case ChatProtocolParserType.DynamicRoomCreateOk:
+                {
+                    ChatDynamicRoomCreated m = (ChatDynamicRoomCreated)msg;
+                    // The room type is the name up to the first '_', so "squadron_17" gives
+                    // "squadron". The name must contain '_', or Remove receives -1 and throws.
+                    string roomType = m.roomName.Remove(m.roomName.IndexOf('_'));
+
+
+                    // Add throws if the channel already has a room, so the close message must
+                    // arrive before a new room of the same kind.
+                    if (roomType.Contains("squadron"))
+                    {
+                        id.Add(Chat.ChannelName.Squadron, m.roomID);
+                    }
+                    else if (roomType.Contains("officers"))
+                        id.Add(Chat.ChannelName.Officer, m.roomID);
+                    else if (roomType.Contains("wing"))
+                        id.Add(Chat.ChannelName.Wing, m.roomID);
+                    else
+                        Game.ChatStorage.Danger(Gui.BsgoLocalization.Get("%$bgo.etc.incorrect_room_name%") + roomType);
+
+                    break;
+                }
+            case ChatProtocolParserType.DynamicRoomClosed:
+                {
+                    ChatDynamicRoomClosed m = (ChatDynamicRoomClosed)msg;
+                    // The break right after Remove is required. Changing the dictionary
+                    // invalidates the enumerator, and the next iteration would throw.
+                    foreach (KeyValuePair<Chat.ChannelName, int> pair in id)
+                    {
+                        if (pair.Value == m.roomID)
+                        {
+                            id.Remove(pair.Key);
+                            break;
+                        }
+                    }
+                    break;
+                }
+            case ChatProtocolParserType.KickUserWithReason:
+                {
+                    ChatKickBan m = (ChatKickBan)msg;
+                    Game.ChatStorage.Danger(Gui.BsgoLocalization.Get("%$bgo.chat.message_protocol_unavailable%"));
+                    // An empty reason is replaced by the no-reason text.
+                    Game.ChatStorage.Ouch(Gui.Tools.ParseMessage("%$bgo.etc.chat.kicked%", (m.reason == string.Empty) ? "%$bgo.etc.chat.no_reason%" : m.reason));
+                    break;
+                }
+            case ChatProtocolParserType.BannUserWithReason:
+                {
+                    ChatKickBan m = (ChatKickBan)msg;
+                    Game.ChatStorage.Danger(Gui.BsgoLocalization.Get("%$bgo.chat.message_protocol_unavailable%"));
+                    Game.ChatStorage.Ouch(Gui.Tools.ParseMessage("%$bgo.etc.chat.banned%", (m.reason == string.Empty) ? "%$bgo.etc.chat.no_reason%" : m.reason));
+                    break;
+                }
+            default:
+                {
+                    Game.ChatStorage.Ouch(Gui.BsgoLocalization.Get("%$bgo.etc.developer_error%", msg));
+                    break;
+                }
+
+        }
+    }
+}
+
+/// <summary>
+/// One instance per message kind is reused, and it keeps the fields of the last message it
+/// accepted. OnMessage reads those fields straight after the parse.
+/// </summary>
+abstract class ChatProtocolParser
+{
+    public ChatProtocolParserType type;
+
+    public abstract bool TryParse(string textMessage);
+}
+
+class ChatLoggedIn : ChatProtocolParser
+{
+    public int userId;
+
+    public ChatLoggedIn()
+    {
+        type = ChatProtocolParserType.LoginOk;
+    }
+
+    public override bool TryParse(string textMessage)
+    {
+        var chunks = textMessage.Split(new[]
+                                           {
+                                               '%'
+                                           });
+        // The '#' terminator stays on the message, so "bv%42%#" splits into "bv", "42" and "#".
+        // Any other number of chunks is rejected.
+        if (chunks.Length != 3)
+        {
+            return false;
+        }
+
+        if (chunks[0] != "bv")
+        {
+            return false;
+        }
+        return int.TryParse(chunks[1], out userId);
+    }
+}
