@@ -18,6 +18,7 @@ public class BodyStringRef : MultiBody
 		    if (el == null)
 		    {
 		        Debug.LogError(name + " encountered NULL childTransform in BodyStringRef - Invalid RendererPath: " + rendererPath[i]);
+		        Renderers[i] = new RendererArray(new Renderer[0]);
 		        continue;
 		    }
 

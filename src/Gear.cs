@@ -1,0 +1,6 @@
+public enum Gear : byte
+{
+	None,
+	Regular,
+	Boost
+}

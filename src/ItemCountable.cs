@@ -1,0 +1,4 @@
+public class ItemCountable
+{
+	public uint Count;
+}

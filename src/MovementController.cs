@@ -1,0 +1,5 @@
+public class MovementController
+{
+	public Gear Gear;
+	public float MarchSpeed;
+}

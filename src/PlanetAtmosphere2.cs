@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PlanetAtmosphere2 : MonoBehaviour
+{
+	public Transform SunPosition;
+}

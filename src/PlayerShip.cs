@@ -1,0 +1,4 @@
+public class PlayerShip : Ship
+{
+	public bool SpawnedInSector;
+}

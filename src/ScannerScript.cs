@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ScannerScript : MonoBehaviour
+{
+	public Transform ScannedObject;
+	public SpaceObject ScanningObject;
+	public float Distance;
+}
