@@ -79,7 +79,7 @@ public abstract class EngineTest : IDisposable
 		component.GetType().GetMethod("Reset", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(component, null);
 	}
 
-	public void Dispose()
+	public virtual void Dispose()
 	{
 		Application.logMessageReceived -= this.OnLog;
 		Host.Clear();

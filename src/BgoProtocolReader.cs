@@ -1,0 +1,9 @@
+using System.IO;
+
+public class BgoProtocolReader : BinaryReader
+{
+	public BgoProtocolReader(byte[] payload)
+		: base(new MemoryStream(payload))
+	{
+	}
+}

@@ -1,0 +1,5 @@
+public enum ConnectType : byte
+{
+	Web = 0,
+	Standalone = 1
+}

@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The client's start: Awake reads the settings and creates the client's parts, Start connects to
+/// the game server, Update pumps the connection.
+/// </summary>
+public class Game : MonoBehaviour
+{
+	public static string SettingsPath = Path.Combine(AppContext.BaseDirectory, "settings.txt");
+
+	public static Dictionary<string, string> Settings;
+
+	public static ProtocolManager ProtocolManager;
+	public static Funnel Funnel;
+	public static TimeSync TimeSync;
+	public static uint ServerRevision;
+
+	public static ProtocolManager GetProtocolManager()
+	{
+		return ProtocolManager;
+	}
+
+	private void Awake()
+	{
+		Settings = new Dictionary<string, string>();
+		foreach (string line in File.ReadAllLines(SettingsPath))
+		{
+			int eq = line.IndexOf('=');
+			if (eq > 0)
+			{
+				Settings[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+			}
+		}
+
+		Funnel = new Funnel();
+		TimeSync = new TimeSync();
+		new LoginLevel();
+
+		ProtocolManager = new ProtocolManager();
+		ProtocolManager.RegisterProtocol(new LoginProtocol());
+	}
+
+	private void Start()
+	{
+		ProtocolManager.Connect(Settings["GameServerHost"], int.Parse(Settings["GameServerPort"]));
+	}
+
+	private void Update()
+	{
+		ProtocolManager.Update();
+	}
+}

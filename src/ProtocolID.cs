@@ -1,0 +1,4 @@
+public enum ProtocolID : byte
+{
+	Login = 0
+}
