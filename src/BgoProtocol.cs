@@ -22,6 +22,20 @@ public abstract class BgoProtocol
 		Game.ProtocolManager.SendMessage(this.protocolID, writer.ToArray());
 	}
 
+	/// <summary>
+	/// Sends a message of the given type whose fields are the given uints.
+	/// </summary>
+	protected void SendRequest(ushort msgType, params uint[] values)
+	{
+		BgoProtocolWriter writer = NewMessage();
+		writer.Write(msgType);
+		foreach (uint value in values)
+		{
+			writer.Write(value);
+		}
+		SendMessage(writer);
+	}
+
 	public abstract void ParseMessage(ushort msgType, BgoProtocolReader br);
 
 	protected void DebugAddMsg(object msg)

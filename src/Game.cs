@@ -4,7 +4,7 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// The client's start: Awake reads the settings and creates the client's parts, Start connects to
+/// The client's start: Awake reads the settings and creates the client's parts and protocols, Start connects to
 /// the game server, Update pumps the connection.
 /// </summary>
 public class Game : MonoBehaviour
@@ -17,6 +17,11 @@ public class Game : MonoBehaviour
 	public static Funnel Funnel;
 	public static TimeSync TimeSync;
 	public static uint ServerRevision;
+	public static Me Me;
+	public static Players Players;
+	public static Catalogue Catalogue;
+	public static ChatStorage ChatStorage;
+	public static uint TournamentLeader;
 
 	public static ProtocolManager GetProtocolManager()
 	{
@@ -38,9 +43,18 @@ public class Game : MonoBehaviour
 		Funnel = new Funnel();
 		TimeSync = new TimeSync();
 		new LoginLevel();
+		Players = new Players();
+		Catalogue = new Catalogue(Path.Combine(AppContext.BaseDirectory, "cards.json"));
+		ChatStorage = new ChatStorage();
+		FacadeFactory.GetInstance().RegisterDataProvider("TargetSelectionProvider", new TargetSelectionDataProvider());
+		Me = new Me();
 
 		ProtocolManager = new ProtocolManager();
 		ProtocolManager.RegisterProtocol(new LoginProtocol());
+		ProtocolManager.RegisterProtocol(new PlayerProtocol());
+		ProtocolManager.RegisterProtocol(new CommunityProtocol());
+		ProtocolManager.RegisterProtocol(new SubscribeProtocol());
+		ProtocolManager.RegisterProtocol(new GameProtocol());
 	}
 
 	private void Start()
@@ -51,5 +65,6 @@ public class Game : MonoBehaviour
 	private void Update()
 	{
 		ProtocolManager.Update();
+		Me.Party.Update();
 	}
 }

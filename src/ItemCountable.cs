@@ -1,4 +1,6 @@
-public class ItemCountable
+public class ItemCountable : ShipItem
 {
 	public uint Count;
+	public ShipConsumableCard Card;
+	public ShopItemCard ShopItemCard;
 }

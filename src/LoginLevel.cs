@@ -40,7 +40,9 @@ public class LoginLevel
 	public void OnLogin()
 	{
 		this.LoggedIn = true;
-		Debug.Log("Logged in as " + LoginProtocol.GetProtocol().PlayerName);
+		Game.Me.ServerID = LoginProtocol.GetProtocol().PlayerId;
+		Game.Me.Name = LoginProtocol.GetProtocol().PlayerName;
+		Debug.Log("Logged in as " + Game.Me.Name);
 	}
 
 	public void OnWait(uint seconds)

@@ -5,6 +5,7 @@ using UnityEngine;
 /// </summary>
 public class SpaceObject
 {
+	public uint ObjectID;
 	public bool IsMe;
 	public bool Dead;
 	public float Scale = 1.0f;

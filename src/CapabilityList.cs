@@ -1,0 +1,8 @@
+public class CapabilityList : SmartList<Capability>
+{
+}
+
+public class Capability
+{
+	public uint CardGUID;
+}

@@ -1,0 +1,7 @@
+public enum CardView
+{
+	GUI,
+	Ship,
+	Title,
+	ShipSystem
+}

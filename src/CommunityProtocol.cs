@@ -1,0 +1,45 @@
+public class CommunityProtocol : BgoProtocol
+{
+	public enum Request : ushort
+	{
+		InviteToParty = 1,
+		DismissFromParty = 2,
+		LeaveParty = 3,
+		AppointLeader = 4
+	}
+
+	public CommunityProtocol()
+		: base(ProtocolID.Community)
+	{
+	}
+
+	public static CommunityProtocol GetProtocol()
+	{
+		return Game.ProtocolManager.GetProtocol(ProtocolID.Community) as CommunityProtocol;
+	}
+
+	public void RequestInviteToParty(uint playerId)
+	{
+		SendRequest((ushort)Request.InviteToParty, playerId);
+	}
+
+	public void RequestDismissFromParty(uint playerId)
+	{
+		SendRequest((ushort)Request.DismissFromParty, playerId);
+	}
+
+	public void RequestLeaveParty()
+	{
+		SendRequest((ushort)Request.LeaveParty);
+	}
+
+	public void PartyAppointLeader(uint playerId)
+	{
+		SendRequest((ushort)Request.AppointLeader, playerId);
+	}
+
+	public override void ParseMessage(ushort msgType, BgoProtocolReader br)
+	{
+		DebugUtility.LogError("Unknown MessageType in Community protocol: " + msgType);
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Counter card guids.
+/// </summary>
+public enum CounterStore : uint
+{
+	None = 0
+}

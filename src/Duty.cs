@@ -1,0 +1,10 @@
+public class Duty
+{
+	public uint ServerID;
+	public DutyCard Card = new DutyCard();
+}
+
+public class DutyCard : Card
+{
+	public TitleCard TitleCard;
+}

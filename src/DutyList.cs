@@ -1,0 +1,4 @@
+public class DutyList : SmartList<Duty>
+{
+	public Duty Selected;
+}

@@ -1,0 +1,4 @@
+public class Factor
+{
+	public uint ServerID;
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+public class Friends
+{
+	private readonly List<Player> friends = new List<Player>();
+
+	public bool IsFriend(Player player)
+	{
+		return this.friends.Contains(player);
+	}
+
+	public void _AddFriend(Player player)
+	{
+		this.friends.Add(player);
+	}
+}

@@ -1,0 +1,4 @@
+public class GUICard : Card
+{
+	public string Name = string.Empty;
+}

@@ -1,0 +1,6 @@
+public enum GameLocation : byte
+{
+	Unknown,
+	Disconnect,
+	Space
+}

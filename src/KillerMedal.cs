@@ -1,0 +1,4 @@
+public enum KillerMedal : byte
+{
+	None
+}

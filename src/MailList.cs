@@ -1,0 +1,8 @@
+public class MailList : SmartList<Mail>
+{
+}
+
+public class Mail
+{
+	public uint ServerID;
+}

@@ -1,0 +1,8 @@
+public enum Message
+{
+	ShowLaunchStrikes,
+	PlayerChangedPartyStatus,
+	PlayerChangedGuildStatus,
+	PlayersMedalsChanged,
+	PlayersTitleChanged
+}

@@ -1,0 +1,4 @@
+public class Mission
+{
+	public ushort ServerID;
+}

@@ -1,0 +1,5 @@
+public enum PlayerSocialState : byte
+{
+	Available,
+	DoNotDisturb
+}

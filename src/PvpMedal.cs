@@ -1,0 +1,4 @@
+public enum PvpMedal : byte
+{
+	None
+}

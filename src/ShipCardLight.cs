@@ -1,0 +1,4 @@
+public class ShipCardLight : Card
+{
+	public ShipRoleDeprecated ShipRoleDeprecated;
+}

@@ -1,0 +1,6 @@
+public class ShipConsumableCard : Card
+{
+	public string Key = string.Empty;
+	public uint ConsumableType;
+	public byte Tier;
+}

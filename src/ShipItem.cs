@@ -1,0 +1,4 @@
+public class ShipItem
+{
+	public uint CardGUID;
+}

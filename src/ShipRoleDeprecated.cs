@@ -1,0 +1,5 @@
+public enum ShipRoleDeprecated : byte
+{
+	None,
+	Carrier
+}

@@ -1,0 +1,4 @@
+public class TitleCard : Card
+{
+	public string Name = string.Empty;
+}

@@ -1,0 +1,5 @@
+[System.Flags]
+public enum TournamentIndicator : byte
+{
+	None = 0
+}
