@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Gui;
 using UnityEngine;
 
 /// <summary>
@@ -22,6 +23,7 @@ public class Game : MonoBehaviour
 	public static Catalogue Catalogue;
 	public static ChatStorage ChatStorage;
 	public static uint TournamentLeader;
+	public static GUIManager GUIManager;
 
 	public static ProtocolManager GetProtocolManager()
 	{
@@ -46,6 +48,7 @@ public class Game : MonoBehaviour
 		Players = new Players();
 		Catalogue = new Catalogue(Path.Combine(AppContext.BaseDirectory, "cards.json"));
 		ChatStorage = new ChatStorage();
+		GUIManager = new GUIManager();
 		FacadeFactory.GetInstance().RegisterDataProvider("TargetSelectionProvider", new TargetSelectionDataProvider());
 		Me = new Me();
 
@@ -66,5 +69,6 @@ public class Game : MonoBehaviour
 	{
 		ProtocolManager.Update();
 		Me.Party.Update();
+		GUIManager.Update();
 	}
 }
