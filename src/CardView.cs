@@ -3,5 +3,6 @@ public enum CardView
 	GUI,
 	Ship,
 	Title,
-	ShipSystem
+	ShipSystem,
+	Reward
 }

@@ -15,7 +15,8 @@ public class Catalogue
 		{ CardView.GUI, typeof(GUICard) },
 		{ CardView.Ship, typeof(ShipCard) },
 		{ CardView.Title, typeof(TitleCard) },
-		{ CardView.ShipSystem, typeof(ShipSystemCard) }
+		{ CardView.ShipSystem, typeof(ShipSystemCard) },
+		{ CardView.Reward, typeof(RewardCard) }
 	};
 
 	private static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
