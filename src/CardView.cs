@@ -4,5 +4,6 @@ public enum CardView
 	Ship,
 	Title,
 	ShipSystem,
-	Reward
+	Reward,
+	Global
 }

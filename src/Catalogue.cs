@@ -16,7 +16,8 @@ public class Catalogue
 		{ CardView.Ship, typeof(ShipCard) },
 		{ CardView.Title, typeof(TitleCard) },
 		{ CardView.ShipSystem, typeof(ShipSystemCard) },
-		{ CardView.Reward, typeof(RewardCard) }
+		{ CardView.Reward, typeof(RewardCard) },
+		{ CardView.Global, typeof(GlobalCard) }
 	};
 
 	private static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };

@@ -5,7 +5,8 @@ public class CommunityProtocol : BgoProtocol
 		InviteToParty = 1,
 		DismissFromParty = 2,
 		LeaveParty = 3,
-		AppointLeader = 4
+		AppointLeader = 4,
+		RecruitBonusLevel = 7
 	}
 
 	public CommunityProtocol()
@@ -36,6 +37,11 @@ public class CommunityProtocol : BgoProtocol
 	public void PartyAppointLeader(uint playerId)
 	{
 		SendRequest((ushort)Request.AppointLeader, playerId);
+	}
+
+	public void RequestRecruitBonusLevel()
+	{
+		SendRequest((ushort)Request.RecruitBonusLevel);
 	}
 
 	public override void ParseMessage(ushort msgType, BgoProtocolReader br)

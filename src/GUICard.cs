@@ -1,4 +1,5 @@
 public class GUICard : Card
 {
 	public string Name = string.Empty;
+	public ushort FrameIndex;
 }

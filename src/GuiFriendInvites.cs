@@ -5,7 +5,6 @@ using System.Linq;
 using Zenlevel.Core.Mvc.Messaging;
 
 using Gui;
-using Gui.E4X;
 
 using UnityEngine;
 

@@ -4,5 +4,6 @@ public enum Message
 	PlayerChangedPartyStatus,
 	PlayerChangedGuildStatus,
 	PlayersMedalsChanged,
-	PlayersTitleChanged
+	PlayersTitleChanged,
+	SetFullscreen
 }

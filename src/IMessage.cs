@@ -1,0 +1,1 @@
+namespace Zenlevel.Core.Mvc.Messaging { public interface IMessage { Message Id { get; } object Data { get; } } }
