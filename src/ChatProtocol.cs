@@ -123,7 +123,7 @@ public class ChatProtocol
             
             if (IsDebug) Log.Add("Chat url: " + Game.Me.ChatserverUrl);
 
-            string ip = "chat-server.example";
+            string ip = Game.Me.ChatserverUrl;
 
             Int32 port = 27061;
 
@@ -178,7 +178,7 @@ public class ChatProtocol
             + userId.ToString() + "@"
             + sessionId + "@"
             + Game.Me.ChatProjectID + "@"
-            + Game.ChatLanguage + "@"
+            + Game.Me.ChatLanguage + "@"
             + "noclan@"
             + "2.3.0" + "@"
             + "0@"
@@ -714,6 +714,39 @@ abstract class ChatProtocolParser
     public ChatProtocolParserType type;
 
     public abstract bool TryParse(string textMessage);
+
+    /// <summary>
+    /// The message split at '%' and '@', code first and the '#' last ("a%12%Apollo@hi%#" gives a,
+    /// 12, Apollo, hi, #), or null unless the code and the count of fields between them match.
+    /// </summary>
+    protected static string[] Fields(string textMessage, string code, int count)
+    {
+        string[] fields = textMessage.Split('%', '@');
+        return fields.Length == count + 2 && fields[0] == code ? fields : null;
+    }
+
+    /// <summary>
+    /// For "code%n%#" sets type to the n-th of types, counted from 1.
+    /// </summary>
+    protected bool TryParseReason(string textMessage, string code, params ChatProtocolParserType[] types)
+    {
+        string[] fields = Fields(textMessage, code, 1);
+        int n;
+        if (fields == null || !int.TryParse(fields[1], out n) || n < 1 || n > types.Length)
+            return false;
+        type = types[n - 1];
+        return true;
+    }
+
+    /// <summary>
+    /// A room id field; an empty one is no room.
+    /// </summary>
+    protected static bool TryParseRoom(string field, out ChatRoom room)
+    {
+        int id;
+        room = int.TryParse(field, out id) ? new ChatRoom { id = id } : null;
+        return room != null || field == string.Empty;
+    }
 }
 
 class ChatLoggedIn : ChatProtocolParser
@@ -743,5 +776,299 @@ class ChatLoggedIn : ChatProtocolParser
             return false;
         }
         return int.TryParse(chunks[1], out userId);
+    }
+}
+
+enum ChatProtocolParserType
+{
+    LoginOk,
+    LoginFailureAuthenticationFail,
+    LoginFailureBanLogin,
+    LoginFailureBanIp,
+    LoginFailureWrongChatVersion,
+    Text,
+    TextFromModerator,
+    TextClanTagged,
+    TextYouWhisper,
+    TextWhisperToYou,
+    TextFailureCannotWhisperSelf,
+    TextFailureBan,
+    TextFailureKick,
+    TextFailureFlood,
+    TextFailureUserNotExists,
+    FleetChannelUpdate,
+    SystemOpenChannelsUpdate,
+    DynamicRoomCreateOk,
+    DynamicRoomClosed,
+    KickUserWithReason,
+    BannUserWithReason
+}
+
+class ChatRoom
+{
+    public int id;
+
+    public override string ToString()
+    {
+        return id.ToString();
+    }
+}
+
+/// <summary>
+/// "bw%4%&lt;end date&gt;%#": the login is banned until the end date.
+/// </summary>
+class ChatLoginFailureBanLogin : ChatProtocolParser
+{
+    public string endDate;
+
+    public ChatLoginFailureBanLogin()
+    {
+        type = ChatProtocolParserType.LoginFailureBanLogin;
+    }
+
+    public override bool TryParse(string textMessage)
+    {
+        string[] fields = Fields(textMessage, "bw", 2);
+        if (fields == null || fields[1] != "4")
+            return false;
+        endDate = fields[2];
+        return true;
+    }
+}
+
+/// <summary>
+/// "bw%&lt;n&gt;%#": 1 authentication fail, 2 IP ban, 3 wrong chat version.
+/// </summary>
+class ChatLoginFailure : ChatProtocolParser
+{
+    public override bool TryParse(string textMessage)
+    {
+        return TryParseReason(textMessage, "bw", ChatProtocolParserType.LoginFailureAuthenticationFail,
+            ChatProtocolParserType.LoginFailureBanIp, ChatProtocolParserType.LoginFailureWrongChatVersion);
+    }
+}
+
+/// <summary>
+/// "wy%&lt;receiver&gt;@&lt;text&gt;%#": the server's echo of a whisper sent.
+/// </summary>
+class ChatTextYouWhispered : ChatProtocolParser
+{
+    public string receiverName;
+    public string text;
+
+    public ChatTextYouWhispered()
+    {
+        type = ChatProtocolParserType.TextYouWhisper;
+    }
+
+    public override bool TryParse(string textMessage)
+    {
+        string[] fields = Fields(textMessage, "wy", 2);
+        if (fields == null)
+            return false;
+        receiverName = fields[1];
+        text = fields[2];
+        return true;
+    }
+}
+
+/// <summary>
+/// "wt%&lt;sender&gt;@&lt;text&gt;%#": a whisper to this player.
+/// </summary>
+class ChatTextWhisperedToYou : ChatProtocolParser
+{
+    public string userName;
+    public string text;
+    protected string code = "wt";
+
+    public ChatTextWhisperedToYou()
+    {
+        type = ChatProtocolParserType.TextWhisperToYou;
+    }
+
+    public override bool TryParse(string textMessage)
+    {
+        string[] fields = Fields(textMessage, code, 2);
+        if (fields == null)
+            return false;
+        userName = fields[1];
+        text = fields[2];
+        return true;
+    }
+}
+
+/// <summary>
+/// "wx%&lt;sender&gt;@&lt;text&gt;%#": a whisper to this player under the other code the server uses.
+/// </summary>
+class ChatTextWhisperedToYouEx : ChatTextWhisperedToYou
+{
+    public ChatTextWhisperedToYouEx()
+    {
+        code = "wx";
+    }
+}
+
+/// <summary>
+/// "a%&lt;room id&gt;%&lt;sender&gt;@&lt;text&gt;%#": room text.
+/// </summary>
+class ChatTextMessage : ChatProtocolParser
+{
+    public int roomId;
+    public string userName;
+    public string text;
+    protected string code = "a";
+
+    public ChatTextMessage()
+    {
+        type = ChatProtocolParserType.Text;
+    }
+
+    public override bool TryParse(string textMessage)
+    {
+        string[] fields = Fields(textMessage, code, 3);
+        if (fields == null || !int.TryParse(fields[1], out roomId))
+            return false;
+        userName = fields[2];
+        text = fields[3];
+        return true;
+    }
+}
+
+/// <summary>
+/// "am%&lt;room id&gt;%&lt;sender&gt;@&lt;text&gt;%#": room text from a moderator.
+/// </summary>
+class ChatTextMessageModerator : ChatTextMessage
+{
+    public ChatTextMessageModerator()
+    {
+        type = ChatProtocolParserType.TextFromModerator;
+        code = "am";
+    }
+}
+
+/// <summary>
+/// "ac%&lt;room id&gt;%&lt;sender with clan tag&gt;@&lt;text&gt;%#": room text under a clan tag.
+/// </summary>
+class ChatTextMessageClanTag : ChatTextMessage
+{
+    public ChatTextMessageClanTag()
+    {
+        type = ChatProtocolParserType.TextClanTagged;
+        code = "ac";
+    }
+}
+
+/// <summary>
+/// "f%&lt;n&gt;%#": text not sent; 1 cannot whisper self, 2 ban, 3 kick, 4 flood, 5 user not exists.
+/// </summary>
+class ChatTextSendFailure : ChatProtocolParser
+{
+    public override bool TryParse(string textMessage)
+    {
+        return TryParseReason(textMessage, "f", ChatProtocolParserType.TextFailureCannotWhisperSelf, ChatProtocolParserType.TextFailureBan,
+            ChatProtocolParserType.TextFailureKick, ChatProtocolParserType.TextFailureFlood, ChatProtocolParserType.TextFailureUserNotExists);
+    }
+}
+
+/// <summary>
+/// "by%&lt;local id&gt;@&lt;global id&gt;%#": the fleet rooms.
+/// </summary>
+class ChatFleetChannelUpdate : ChatProtocolParser
+{
+    public ChatRoom Local;
+    public ChatRoom Global;
+
+    public ChatFleetChannelUpdate()
+    {
+        type = ChatProtocolParserType.FleetChannelUpdate;
+    }
+
+    public override bool TryParse(string textMessage)
+    {
+        string[] fields = Fields(textMessage, "by", 2);
+        return fields != null && TryParseRoom(fields[1], out Local) && TryParseRoom(fields[2], out Global);
+    }
+}
+
+/// <summary>
+/// "ca%&lt;system local&gt;@&lt;system global&gt;@&lt;open local&gt;@&lt;open global&gt;%#": the system and open rooms.
+/// </summary>
+class ChatSystemOpenChannelsUpdate : ChatProtocolParser
+{
+    public ChatRoom SystemLocal;
+    public ChatRoom SystemGlobal;
+    public ChatRoom OpenLocal;
+    public ChatRoom OpenGlobal;
+
+    public ChatSystemOpenChannelsUpdate()
+    {
+        type = ChatProtocolParserType.SystemOpenChannelsUpdate;
+    }
+
+    public override bool TryParse(string textMessage)
+    {
+        string[] fields = Fields(textMessage, "ca", 4);
+        return fields != null && TryParseRoom(fields[1], out SystemLocal) && TryParseRoom(fields[2], out SystemGlobal)
+            && TryParseRoom(fields[3], out OpenLocal) && TryParseRoom(fields[4], out OpenGlobal);
+    }
+}
+
+/// <summary>
+/// "cb%&lt;kind&gt;_&lt;n&gt;@&lt;room id&gt;%#": a squadron, wing or officers room was made.
+/// </summary>
+class ChatDynamicRoomCreated : ChatProtocolParser
+{
+    public string roomName;
+    public int roomID;
+
+    public ChatDynamicRoomCreated()
+    {
+        type = ChatProtocolParserType.DynamicRoomCreateOk;
+    }
+
+    public override bool TryParse(string textMessage)
+    {
+        string[] fields = Fields(textMessage, "cb", 2);
+        if (fields == null)
+            return false;
+        roomName = fields[1];
+        return int.TryParse(fields[2], out roomID);
+    }
+}
+
+/// <summary>
+/// "cc%&lt;room id&gt;%#": a dynamic room was closed.
+/// </summary>
+class ChatDynamicRoomClosed : ChatProtocolParser
+{
+    public int roomID;
+
+    public ChatDynamicRoomClosed()
+    {
+        type = ChatProtocolParserType.DynamicRoomClosed;
+    }
+
+    public override bool TryParse(string textMessage)
+    {
+        string[] fields = Fields(textMessage, "cc", 1);
+        return fields != null && int.TryParse(fields[1], out roomID);
+    }
+}
+
+/// <summary>
+/// "ck%&lt;reason&gt;%#" kicks and "cn%&lt;reason&gt;%#" bans this player from the chat.
+/// </summary>
+class ChatKickBan : ChatProtocolParser
+{
+    public string reason;
+
+    public override bool TryParse(string textMessage)
+    {
+        string[] fields = Fields(textMessage, "ck", 1) ?? Fields(textMessage, "cn", 1);
+        if (fields == null)
+            return false;
+        type = fields[0] == "ck" ? ChatProtocolParserType.KickUserWithReason : ChatProtocolParserType.BannUserWithReason;
+        reason = fields[1];
+        return true;
     }
 }

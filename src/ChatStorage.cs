@@ -18,4 +18,49 @@ public class ChatStorage
 	{
 		this.Add("[System] " + text);
 	}
+
+	public void SystemSaysSquadron(string text)
+	{
+		this.Add("[Squadron] [System] " + text);
+	}
+
+	public void SystemSaysWing(string text)
+	{
+		this.Add("[Wing] [System] " + text);
+	}
+
+	public void Danger(string text)
+	{
+		this.Add("[Danger] " + text);
+	}
+
+	public void Ouch(string text)
+	{
+		this.Add("[Ouch] " + text);
+	}
+
+	public void Greetings(string text)
+	{
+		this.Add("[Greetings] " + text);
+	}
+
+	public void Proto(Chat.ChannelName channel, string sender, string text)
+	{
+		this.Add("[" + channel.Name + "] " + sender + ": " + text);
+	}
+
+	public void Mod(Chat.ChannelName channel, string sender, string text)
+	{
+		this.Add("[" + channel.Name + "] [Moderator] " + sender + ": " + text);
+	}
+
+	public void Whisper(string sender, string text, string receiver)
+	{
+		this.Add("[Whisper] " + sender + " to " + receiver + ": " + text);
+	}
+
+	public void WhisperedToYou(string sender, string text)
+	{
+		this.Add("[Whisper] " + sender + ": " + text);
+	}
 }

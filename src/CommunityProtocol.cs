@@ -5,7 +5,9 @@ public class CommunityProtocol : BgoProtocol
 		InviteToParty = 1,
 		DismissFromParty = 2,
 		LeaveParty = 3,
-		AppointLeader = 4
+		AppointLeader = 4,
+		ChatIsConnected = 5,
+		ChatAuthenticationFail = 6
 	}
 
 	public CommunityProtocol()
@@ -36,6 +38,24 @@ public class CommunityProtocol : BgoProtocol
 	public void PartyAppointLeader(uint playerId)
 	{
 		SendRequest((ushort)Request.AppointLeader, playerId);
+	}
+
+	public void SendChatIsConnected(string chatSessionId)
+	{
+		this.SendChatSession(Request.ChatIsConnected, chatSessionId);
+	}
+
+	public void SendChatAuthenticationFail(string chatSessionId)
+	{
+		this.SendChatSession(Request.ChatAuthenticationFail, chatSessionId);
+	}
+
+	private void SendChatSession(Request request, string chatSessionId)
+	{
+		BgoProtocolWriter writer = NewMessage();
+		writer.Write((ushort)request);
+		writer.Write(chatSessionId);
+		SendMessage(writer);
 	}
 
 	public override void ParseMessage(ushort msgType, BgoProtocolReader br)

@@ -13,4 +13,16 @@ public class Friends
 	{
 		this.friends.Add(player);
 	}
+
+	private readonly List<string> ignored = new List<string>();
+
+	public bool IsIgnored(string name)
+	{
+		return this.ignored.Contains(name);
+	}
+
+	public void _AddIgnored(string name)
+	{
+		this.ignored.Add(name);
+	}
 }

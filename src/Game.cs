@@ -24,6 +24,7 @@ public class Game : MonoBehaviour
 	public static ChatStorage ChatStorage;
 	public static uint TournamentLeader;
 	public static GUIManager GUIManager;
+	public static ChatProtocol ChatProtocol;
 
 	public static ProtocolManager GetProtocolManager()
 	{
@@ -51,6 +52,11 @@ public class Game : MonoBehaviour
 		GUIManager = new GUIManager();
 		FacadeFactory.GetInstance().RegisterDataProvider("TargetSelectionProvider", new TargetSelectionDataProvider());
 		Me = new Me();
+		Me.ChatserverUrl = Settings["ChatServerHost"];
+		Me.ChatProjectID = uint.Parse(Settings["ChatProjectId"]);
+		Me.ChatSessionId = Settings["ChatSessionId"];
+		ChatProtocol = new ChatProtocol();
+		ChatProtocol.Initialize();
 
 		ProtocolManager = new ProtocolManager();
 		ProtocolManager.RegisterProtocol(new LoginProtocol());
@@ -70,5 +76,6 @@ public class Game : MonoBehaviour
 		ProtocolManager.Update();
 		Me.Party.Update();
 		GUIManager.Update();
+		ChatProtocol.Update();
 	}
 }

@@ -18,4 +18,9 @@ public class Hold : ItemList
 			return tylium == null ? 0 : tylium.Count;
 		}
 	}
+
+	public bool HaveConsumableToActivate(string key)
+	{
+		return this.items.Exists(item => item is ItemCountable countable && countable.Card.Key == key && countable.Count > 0);
+	}
 }

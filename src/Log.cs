@@ -6,4 +6,14 @@ public static class Log
 	{
 		Debug.Log(message);
 	}
+
+	public static void Add(string message)
+	{
+		Debug.Log(message);
+	}
+
+	public static void Info(string message)
+	{
+		Debug.Log(message);
+	}
 }

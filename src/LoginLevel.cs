@@ -43,6 +43,7 @@ public class LoginLevel
 		Game.Me.ServerID = LoginProtocol.GetProtocol().PlayerId;
 		Game.Me.Name = LoginProtocol.GetProtocol().PlayerName;
 		Debug.Log("Logged in as " + Game.Me.Name);
+		Game.ChatProtocol.Connect(Game.Me.Name, Game.Me.ServerID);
 	}
 
 	public void OnWait(uint seconds)
