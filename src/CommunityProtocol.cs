@@ -6,6 +6,8 @@ public class CommunityProtocol : BgoProtocol
 		DismissFromParty = 2,
 		LeaveParty = 3,
 		AppointLeader = 4,
+		ChatIsConnected = 5,
+		ChatAuthenticationFail = 6,
 		RecruitBonusLevel = 7
 	}
 
@@ -42,6 +44,24 @@ public class CommunityProtocol : BgoProtocol
 	public void RequestRecruitBonusLevel()
 	{
 		SendRequest((ushort)Request.RecruitBonusLevel);
+	}
+
+	public void SendChatIsConnected(string chatSessionId)
+	{
+		this.SendChatSession(Request.ChatIsConnected, chatSessionId);
+	}
+
+	public void SendChatAuthenticationFail(string chatSessionId)
+	{
+		this.SendChatSession(Request.ChatAuthenticationFail, chatSessionId);
+	}
+
+	private void SendChatSession(Request request, string chatSessionId)
+	{
+		BgoProtocolWriter writer = NewMessage();
+		writer.Write((ushort)request);
+		writer.Write(chatSessionId);
+		SendMessage(writer);
 	}
 
 	public override void ParseMessage(ushort msgType, BgoProtocolReader br)

@@ -66,21 +66,21 @@ public class GuiFriendInvitesTests : LoginTests
 	public void TheUpdateListsTheRecruitsFollowingTheirCountAndShowsTheRequiredLevel()
 	{
 		List<Player> recruits = Game.Me.Friends.Recruits;
-		recruits.AddRange(new[] { Recruit(2001, "Apollo", 4), Recruit(2002, "Athena", 9) });
+		recruits.AddRange(new[] { Recruit(2001, "Jonas", 4), Recruit(2002, "Tess", 9) });
 		GuiFriendInvites page = this.Open();
 		GuiPanelVerticalScroll scroll = page.ChildrenOfType<GuiPanelVerticalScroll>().Single();
-		Assert.Equal(new[] { "Apollo Level 4 @0", "Athena Level 9 @38" }, scroll.ChildrenOfType<GuiPanel>().Select(r => Text(r, 60, 6) + " " + Text(r, 60, 20) + " @" + r.Position.y));
+		Assert.Equal(new[] { "Jonas Level 4 @0", "Tess Level 9 @38" }, scroll.ChildrenOfType<GuiPanel>().Select(r => Text(r, 60, 6) + " " + Text(r, 60, 20) + " @" + r.Position.y));
 		Assert.Equal(new Vector2(20, 18.5f), ((GuiPanel)scroll.Children[0]).Children[0].Position);
 
-		recruits.Add(Recruit(2003, "Helo", 12));
+		recruits.Add(Recruit(2003, "Oren", 12));
 		Game.Me.Friends.RequiredRecruitLevel = 10;
 		Host.Frame(0.1f);
-		Assert.Equal(new[] { "Apollo", "Athena", "Helo" }, scroll.ChildrenOfType<GuiPanel>().Select(r => Text(r, 60, 6)));
+		Assert.Equal(new[] { "Jonas", "Tess", "Oren" }, scroll.ChildrenOfType<GuiPanel>().Select(r => Text(r, 60, 6)));
 		Assert.Equal("Your rewards come when a recruit reaches level 10.", Text(page, 370, 18));
 
 		recruits.RemoveRange(0, 2);
 		Host.Frame(0.1f);
-		Assert.Equal(new[] { "Helo Level 12 @0" }, scroll.ChildrenOfType<GuiPanel>().Select(r => Text(r, 60, 6) + " " + Text(r, 60, 20) + " @" + r.Position.y));
+		Assert.Equal(new[] { "Oren Level 12 @0" }, scroll.ChildrenOfType<GuiPanel>().Select(r => Text(r, 60, 6) + " " + Text(r, 60, 20) + " @" + r.Position.y));
 	}
 
 	[Fact]
@@ -101,7 +101,7 @@ public class GuiFriendInvitesTests : LoginTests
 		string cards = Path.GetTempFileName();
 		File.WriteAllText(cards, "{}");
 		Game.Catalogue = new Catalogue(cards);
-		Game.Me.Friends.Recruits.Add(Recruit(2001, "Apollo", 4));
+		Game.Me.Friends.Recruits.Add(Recruit(2001, "Jonas", 4));
 		GuiFriendInvites page = this.Open();
 		File.Delete(cards);
 

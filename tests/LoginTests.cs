@@ -14,7 +14,7 @@ public class LoginTests : EngineTest
 	{
 		string settings = Path.Combine(AppContext.BaseDirectory, "settings.txt");
 		Game.SettingsPath = Path.GetTempFileName();
-		File.WriteAllText(Game.SettingsPath, File.ReadAllText(settings).Replace("GameServerPort=27050", "GameServerPort=" + this.Server.Port));
+		File.WriteAllText(Game.SettingsPath, File.ReadAllText(settings).Replace("GameServerPort=27050", "GameServerPort=" + this.Server.Port).Replace("ChatServerHost=127.0.0.1", "ChatServerHost=127.0.0.2"));
 		new GameObject("Game").AddComponent<Game>();
 		Host.Frame(0.1f);
 	}
@@ -72,7 +72,7 @@ public class LoginJobTests : LoginTests
 		Assert.Equal((0, 2), (protocol, type));
 		Assert.Equal((byte)ConnectType.Standalone, player.ReadByte());
 		Assert.Equal(1001u, player.ReadUInt32());
-		Assert.Equal("Starbuck", player.ReadString());
+		Assert.Equal("Mira", player.ReadString());
 		Assert.Equal("session-1001", player.ReadString());
 
 		this.SendPlayerReply();

@@ -84,7 +84,7 @@ public class PlayerDataTests : LoginTests
 		List<object> titles = Received(Message.PlayersTitleChanged);
 		apollo.Request(Player.InfoType.Name | Player.InfoType.Level);
 		apollo.Request(Player.InfoType.PartyMemberRequest);
-		apollo._SetName("Apollo");
+		apollo._SetName("Jonas");
 		apollo.Request(Player.InfoType.Name);
 		apollo.Subscribe(Player.InfoType.PartyMemberSubscription);
 		apollo.Subscribe(Player.InfoType.FriendWindowInfo);
@@ -97,12 +97,12 @@ public class PlayerDataTests : LoginTests
 		this.AssertRequest(3, 3, 42, 64);
 
 		apollo._SetTitle(200);
-		apollo._SetShips("Galactica", new uint[] { 100, 102 });
+		apollo._SetShips("Nightingale", new uint[] { 100, 102 });
 		apollo._SetLocation(GameLocation.Space, 301, 302);
 		Assert.Equal("Ace", apollo.Title);
 		Assert.Equal(new object[] { apollo }, titles);
 		Assert.Equal(3, apollo.ShipCards[1].Tier);
-		Assert.Equal(("Caprica", "Hangar Deck"), (apollo.Sector.Name, apollo.Room.Name));
+		Assert.Equal(("Helios", "Hangar Deck"), (apollo.Sector.Name, apollo.Room.Name));
 		Assert.True(apollo.Online);
 		Game.Players.GetPlayer(1001)._SetTitle(200);
 		Assert.Single(titles);
@@ -112,7 +112,7 @@ public class PlayerDataTests : LoginTests
 	public void AnOnlineChangeOfAFriendAndWingmateWritesBothNotices()
 	{
 		Player apollo = Game.Players.GetPlayer(42);
-		apollo._SetName("Apollo");
+		apollo._SetName("Jonas");
 		Game.Me.Friends._AddFriend(apollo);
 		Game.Me.Guild.Players.Add(apollo);
 		apollo._SetLocation(GameLocation.Space, 301, 302);
@@ -121,9 +121,9 @@ public class PlayerDataTests : LoginTests
 		Game.Players.GetPlayer(1001)._SetLocation(GameLocation.Space, 301, 302);
 		Assert.Equal(new[]
 		{
-			"[System] Your friend Apollo is now online.", "[System] Your wingmate Apollo is now online.",
-			"[System] Your friend Apollo has gone offline.", "[System] Your wingmate Apollo has gone offline."
-		}, Game.ChatStorage.History);
+			"[System] Your friend Jonas is now online.", "[System] Your wingmate Jonas is now online.",
+			"[System] Your friend Jonas has gone offline.", "[System] Your wingmate Jonas has gone offline."
+		}, Game.ChatStorage.History.FindAll(l => l.StartsWith("[System]")));
 	}
 
 	[Fact]
@@ -152,9 +152,9 @@ public class PlayerDataTests : LoginTests
 	{
 		Player apollo = Game.Players.GetPlayer(42);
 		apollo.Roles = BgoAdminRoles.Mod | BgoAdminRoles.Developer;
-		Assert.Equal("(DEV) Apollo", apollo.GetTaggedName("Apollo"));
+		Assert.Equal("(DEV) Jonas", apollo.GetTaggedName("Jonas"));
 		apollo.Roles = BgoAdminRoles.Mod;
-		Assert.Equal("(MOD)Apollo", apollo.GetTaggedName("Apollo"));
+		Assert.Equal("(MOD)Jonas", apollo.GetTaggedName("Jonas"));
 
 		var ship = new PlayerShip();
 		ship.SetModel(new GameObject("viper"));
@@ -201,7 +201,7 @@ public class PlayerDataTests : LoginTests
 	{
 		Party party = Game.Me.Party;
 		Player helo = Game.Players.GetPlayer(7);
-		helo._SetName("Helo");
+		helo._SetName("Oren");
 		party.Invite(helo);
 		Run(20f);
 		party.Invite(helo);
@@ -218,12 +218,12 @@ public class PlayerDataTests : LoginTests
 		Run(20f);
 		Assert.DoesNotContain(this.Logs, l => l.Contains("lapsed"));
 		Run(10.5f);
-		Assert.Contains("Party invite to Helo lapsed", this.Logs);
+		Assert.Contains("Party invite to Oren lapsed", this.Logs);
 
 		Game.Me.Hangar._AddShip(new HangarShip(1, 102));
 		Game.Me.Hangar._SetActiveShip(1);
-		helo._SetShips("Raptor", new uint[] { 101 });
-		Game.Players.GetPlayer(8)._SetShips("Viper", new uint[] { 100 });
+		helo._SetShips("Frigate", new uint[] { 101 });
+		Game.Players.GetPlayer(8)._SetShips("Scout", new uint[] { 100 });
 		party.SetParty(1001, new uint[] { 7, 8 }, new HashSet<uint>());
 		Assert.True(party.IsLeader && party.ArenaSuitable);
 		Level();
