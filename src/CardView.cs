@@ -5,5 +5,7 @@ public enum CardView
 	Title,
 	ShipSystem,
 	Reward,
-	Global
+	Global,
+	ShipSale,
+	MailTemplate
 }

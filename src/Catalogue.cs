@@ -17,7 +17,9 @@ public class Catalogue
 		{ CardView.Title, typeof(TitleCard) },
 		{ CardView.ShipSystem, typeof(ShipSystemCard) },
 		{ CardView.Reward, typeof(RewardCard) },
-		{ CardView.Global, typeof(GlobalCard) }
+		{ CardView.Global, typeof(GlobalCard) },
+		{ CardView.ShipSale, typeof(ShipSaleCard) },
+		{ CardView.MailTemplate, typeof(MailTemplateCard) }
 	};
 
 	private static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };

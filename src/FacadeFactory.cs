@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Zenlevel.Core.Mvc.Messaging;
 
 /// <summary>
 /// The message bus: SendMessage hands a message and its data to every handler registered for it;
@@ -36,6 +37,11 @@ public class FacadeFactory
 				handler(data);
 			}
 		}
+	}
+
+	public void SendMessage(IMessage message)
+	{
+		this.SendMessage(message.Id, message);
 	}
 
 	public void RegisterDataProvider(string name, object provider)

@@ -35,6 +35,19 @@ public class Flag
 		{
 			this.dependencies.Add(flag);
 			flag.dependents.Add(this);
+			// A flag already set waits again for a dependency that is not.
+			this.isSet = this.isSet && flag.isSet;
+		}
+	}
+
+	/// <summary>
+	/// Depends on the GUI cards of the items.
+	/// </summary>
+	public void Depend(IEnumerable<ShipItem> items)
+	{
+		foreach (ShipItem item in items)
+		{
+			this.Depend(item.ItemGUICard.IsLoaded);
 		}
 	}
 

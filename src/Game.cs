@@ -25,6 +25,13 @@ public class Game : MonoBehaviour
 	public static uint TournamentLeader;
 	public static GUIManager GUIManager;
 	public static ChatProtocol ChatProtocol;
+	public static DelayedActions DelayedActions;
+
+	static Game()
+	{
+		// The bus outlives a Game, so the start's handlers are registered once.
+		FacadeFactory.GetInstance().AddMessageHandler(Message.ExecuteWhenIngame, IngameLevelStartedCommand.ExecuteWhenIngame);
+	}
 
 	public static ProtocolManager GetProtocolManager()
 	{
@@ -50,6 +57,7 @@ public class Game : MonoBehaviour
 		Catalogue = new Catalogue(Path.Combine(AppContext.BaseDirectory, "cards.json"));
 		ChatStorage = new ChatStorage();
 		GUIManager = new GUIManager();
+		DelayedActions = new DelayedActions();
 		FacadeFactory.GetInstance().RegisterDataProvider("TargetSelectionProvider", new TargetSelectionDataProvider());
 		Me = new Me();
 		Me.ChatserverUrl = Settings["ChatServerHost"];
@@ -64,6 +72,7 @@ public class Game : MonoBehaviour
 		ProtocolManager.RegisterProtocol(new CommunityProtocol());
 		ProtocolManager.RegisterProtocol(new SubscribeProtocol());
 		ProtocolManager.RegisterProtocol(new GameProtocol());
+		ProtocolManager.RegisterProtocol(new NotificationProtocol());
 	}
 
 	private void Start()
@@ -77,5 +86,22 @@ public class Game : MonoBehaviour
 		Me.Party.Update();
 		GUIManager.Update();
 		ChatProtocol.Update();
+		DelayedActions.Awake();
+		GuiDialogPopupManager.Update();
+	}
+
+	/// <summary>
+	/// Shows a dialog: queued behind the popups shown one after another, or at once.
+	/// </summary>
+	public static void RegisterDialog(GuiDialog dialog, bool queued)
+	{
+		if (queued)
+		{
+			GuiDialogPopupManager.AddDialogToBeShownNext(dialog);
+		}
+		else
+		{
+			GUIManager.AddPanel(dialog);
+		}
 	}
 }

@@ -5,5 +5,15 @@ public enum Message
 	PlayerChangedGuildStatus,
 	PlayersMedalsChanged,
 	PlayersTitleChanged,
-	SetFullscreen
+	SetFullscreen,
+	ShowOnScreenNotification,
+	SectorEventReward,
+	SectorEventStateChanged,
+	SectorEventTasks,
+	FtlMissionsOff,
+	NotificationServerError,
+	ChatSystemNegative,
+	FtlJumpCanceled,
+	FtlJumpQueued,
+	ExecuteWhenIngame
 }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Bigpoint.Core.Mvc.Messaging;
+using Zenlevel.Core.Mvc.Messaging;
 using UnityEngine;
 
 /// <summary>

@@ -4,5 +4,6 @@ public enum ProtocolID : byte
 	Player = 1,
 	Game = 2,
 	Subscribe = 3,
-	Community = 4
+	Community = 4,
+	Notification = 5
 }

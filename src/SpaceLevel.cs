@@ -8,6 +8,7 @@ public class SpaceLevel : MonoBehaviour
 	private static SpaceLevel level;
 
 	public bool IsTournament;
+	public bool IsStory;
 	public GUICard Card;
 	public PlayerShip PlayerShip;
 	public PlayerShip ActualPlayerShip;
@@ -21,6 +22,7 @@ public class SpaceLevel : MonoBehaviour
 	private void Awake()
 	{
 		level = this;
+		IngameLevelStartedCommand.LevelStarted();
 	}
 
 	protected void OnDestroy()

@@ -1,0 +1,7 @@
+public static class MessageBoxFactory
+{
+	public static GuiConversionCampaignOfferWindow CreateConversionCampaignOfferWindow()
+	{
+		return new GuiConversionCampaignOfferWindow();
+	}
+}

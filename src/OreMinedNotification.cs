@@ -1,0 +1,12 @@
+/// <summary>
+/// An on-screen notice: ore mined into the hold.
+/// </summary>
+public class OreMinedNotification
+{
+	public readonly ItemCountable Item;
+
+	public OreMinedNotification(ItemCountable item)
+	{
+		this.Item = item;
+	}
+}
