@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Gui;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Notification frames (protocol 5) pushed to the started client; what they send on the bus is
-/// recorded in order.
+/// Notification frames (protocol 5) pushed to the client; what they send on the bus is recorded.
 /// </summary>
 public class NotificationTests : LoginTests
 {
@@ -32,9 +30,13 @@ public class NotificationTests : LoginTests
 		Host.Frame(0.1f);
 	}
 
-	/// <summary>
-	/// Writes a list of items: countables of 3 for the given guids.
-	/// </summary>
+	private void Close()
+	{
+		Game.GUIManager.Panels.Clear();
+		Host.Frame(0.1f);
+	}
+
+	// A list of countables of 3 of the given guids.
 	private static void Items(BinaryWriter w, params uint[] guids)
 	{
 		w.Write((ushort)guids.Length);
@@ -113,5 +115,108 @@ public class NotificationTests : LoginTests
 		mission.IsLoaded.Set();
 		Assert.Same(duty, ((DutyUpdatedNotification)this.Notices[0]).Duty);
 		Assert.Same(mission, ((AssignmentCompletedNotification)this.Notices[1]).Mission);
+	}
+
+	[Fact]
+	public void RewardsShowTheirToastDialogAndPopupOnceLoaded()
+	{
+		this.Push(10, w => { w.Write(600u); Items(w, 500, 501); });
+		this.Push(15, w => Items(w, 500, 501));
+		this.Push(16, w => { w.Write(600u); w.Write(25u); });
+		Host.Frame(0.1f);
+
+		var toast = Game.GUIManager.Panels.OfType<GuiRewardToast>().Single();
+		Assert.Equal(("Welcome Reward", 2), (toast.Card.Name, toast.Items.Count));
+		var dialog = Game.GUIManager.Panels.OfType<GuiRewardNotification>().Single();
+		Assert.Equal(("%$bgo.notif.augment_loot_item%", 501u), (dialog.Text, dialog.Items[1].CardGUID));
+		var popup = Game.GUIManager.Panels.OfType<GuiDeathPopup>().Single();
+		Assert.Equal(("Welcome Reward", 25u), (popup.Card.Name, popup.Discount));
+		Assert.Equal((100u, 501u), (((ItemCountable)popup.Reward.Items[0]).Count, popup.Reward.Items[1].CardGUID));
+	}
+
+	[Theory]
+	[InlineData(10, 600u)]
+	[InlineData(15, null)]
+	public void ItemDialogsWaitForEveryItemsCard(ushort type, uint? rewardCard)
+	{
+		this.Push(type, w => { if (rewardCard != null) w.Write(rewardCard.Value); Items(w, 500, 999); });
+		this.Push(15, w => Items(w));
+		Assert.Empty(Game.GUIManager.Panels);
+	}
+
+	[Fact]
+	public void SalesAndBonusesAreShownOneAfterAnother()
+	{
+		this.Push(20, w => w.Write(700u));
+		this.Push(20, w => w.Write(701u));
+		this.Push(12, w => { w.Write(77u); w.Write((ushort)2); w.Write(600u); w.Write(601u); });
+		this.Push(13, w => w.Write(false));
+		Host.Frame(0.1f);
+
+		Assert.Equal(new uint[] { 101 }, Game.GUIManager.Panels.OfType<GuiShipSaleSingle>().Single().Card.ShipSales);
+		Assert.Empty(Game.GUIManager.Panels.OfType<GuiShipSaleTriple>());
+		this.Close();
+		Assert.Equal(3, ((GuiShipSaleTriple)Game.GUIManager.Panels.Single()).Card.ShipSales.Length);
+		this.Close();
+		var bonus = (GuiDailyLoginBonus)Game.GUIManager.Panels.Single();
+		Assert.Equal((77u, 601u), (bonus.LoginTimeStamp, bonus.BonusGuids[1]));
+		var upgrade = (PlainNotification)this.Notices.Single();
+		Assert.Equal(("The system upgrade failed.", NotificationCategory.Negative), (upgrade.Text, upgrade.Category));
+	}
+
+	[Fact]
+	public void LootShowsEachItemWithItsBonusesThenTheSpecialActionsThenTheFullHold()
+	{
+		this.Push(27, w =>
+		{
+			w.Write((ushort)2);
+			w.Write((byte)1); w.Write(500u); w.Write(5u); w.Write((ushort)1); w.Write((ushort)LootBonusType.Guild); w.Write(3u);
+			w.Write((byte)1); w.Write(501u); w.Write(1u); w.Write((ushort)0);
+			w.Write((ushort)1); w.Write((ushort)SpecialAction.TechnologyFound);
+			w.Write(true);
+		});
+
+		var first = (LootResourceNotification)this.Notices[0];
+		Assert.Equal((500u, 5u, 3f), (first.Item.CardGUID, first.Item.Count, first.Bonuses[LootBonusType.Guild]));
+		Assert.Null(((LootResourceNotification)this.Notices[1]).Bonuses);
+		Assert.Equal(SpecialAction.TechnologyFound, ((SpecialActionNotification)this.Notices[2]).Action);
+		Assert.Equal("bgo.loot_message.full_hold", ((PlainNotification)this.Notices[3]).Text);
+	}
+
+	[Fact]
+	public void AFullInboxIsToldOnlyForATemplateWithALimitMessage()
+	{
+		this.Push(28, w => w.Write(801u));
+		this.Push(28, w => w.Write(800u));
+		Assert.Equal("Your inbox is full.", ((PlainNotification)this.Notices.Single()).Text);
+		Assert.Equal("Your inbox is full.", this.Sent(Message.ChatSystemNegative).Single());
+	}
+
+	[Theory]
+	[InlineData(0, 3, "The jump failed.", NotificationCategory.Negative, new Message[0])]
+	[InlineData(1, 6, "Your jump goes to a substitute target.", NotificationCategory.Important, new[] { Message.FtlJumpCanceled, Message.ChatSystemNegative })]
+	[InlineData(1, 5, "Your jump is queued.", NotificationCategory.Important, new[] { Message.FtlJumpCanceled, Message.FtlJumpQueued })]
+	public void AJumpNotificationIsShownAndAWarningCancelsTheJump(byte severity, byte reason, string text, NotificationCategory category, Message[] then)
+	{
+		Game.Me.Party.inGroupJump = true;
+		this.Push(29, w => { w.Write(severity); w.Write(reason); });
+		var notice = (PlainNotification)this.Notices.Single();
+		Assert.Equal((text, category), (notice.Text, notice.Category));
+		Assert.Equal(then, this.sent.Skip(1).Select(s => s.Item1));
+		Assert.Equal(severity == 0, Game.Me.Party.inGroupJump);
+	}
+
+	[Fact]
+	public void TheCampaignOfferShowsOnceInGameAndAnUnknownTypeIsLogged()
+	{
+		var end = new DateTime(2026, 5, 1, 0, 0, 0, DateTimeKind.Utc);
+		this.Push(30, w => { w.Write(42u); w.Write(end.Ticks); });
+		this.Push(3, w => w.Write(1u));
+		Assert.Empty(Game.GUIManager.Panels);
+		Assert.Contains("Unknown MessageType in Notification protocol: 3", this.Logs);
+
+		new GameObject("Level").AddComponent<SpaceLevel>();
+		var offer = (GuiConversionCampaignOfferWindow)Game.GUIManager.Panels.Single();
+		Assert.Equal((42u, end), (offer.CampaignGuid, offer.EndTime));
 	}
 }
