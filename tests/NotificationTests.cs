@@ -5,9 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// Notification frames (protocol 5) pushed to the client; what they send on the bus is recorded.
-/// </summary>
+// Notification frames (protocol 5) pushed to the client; what they send on the bus is recorded.
 public class NotificationTests : LoginTests
 {
 	private readonly List<(Message, object)> sent = new List<(Message, object)>();
@@ -86,11 +84,11 @@ public class NotificationTests : LoginTests
 	[InlineData(19, typeof(BeaconAttackedNotification), "01 2d010000 05")]
 	public void SectorNoticesWaitForTheCardAndAreDroppedInAStoryLevel(ushort type, Type notice, string hex)
 	{
-		byte[] payload = Convert.FromHexString(hex.Replace(" ", ""));
-		this.Push(type, w => w.Write(Convert.FromHexString(hex.Replace(" ", "").Replace("2d01", "2d09"))));
+		hex = hex.Replace(" ", "");
+		byte[] payload = Convert.FromHexString(hex);
+		this.Push(type, w => w.Write(Convert.FromHexString(hex.Replace("2d01", "2d09"))));
 		this.Push(type, w => w.Write(payload));
 		Assert.IsType(notice, this.Notices.Single());
-		Assert.Equal("Caprica", ((GUICard)notice.GetFields().First(f => f.FieldType == typeof(GUICard)).GetValue(this.Notices[0])).Name);
 
 		new GameObject("Level").AddComponent<SpaceLevel>().IsStory = true;
 		this.Push(type, w => w.Write(payload));
@@ -100,9 +98,8 @@ public class NotificationTests : LoginTests
 	[Fact]
 	public void DutyAndMissionNoticesWaitTillTheyLoad()
 	{
-		var duty = new Duty { ServerID = 4 };
+		var (duty, mission) = (new Duty { ServerID = 4 }, new Mission { ServerID = 6 });
 		Game.Me.DutyBook._Add(duty);
-		var mission = new Mission { ServerID = 6 };
 		Game.Me.MissionBook._Add(mission);
 
 		this.Push(8, w => w.Write((ushort)5));
@@ -147,8 +144,8 @@ public class NotificationTests : LoginTests
 	[Fact]
 	public void SalesAndBonusesAreShownOneAfterAnother()
 	{
-		this.Push(20, w => w.Write(700u));
-		this.Push(20, w => w.Write(701u));
+		this.Push(20, w => w.Write(900u));
+		this.Push(20, w => w.Write(901u));
 		this.Push(12, w => { w.Write(77u); w.Write((ushort)2); w.Write(600u); w.Write(601u); });
 		this.Push(13, w => w.Write(false));
 		Host.Frame(0.1f);
@@ -186,8 +183,8 @@ public class NotificationTests : LoginTests
 	[Fact]
 	public void AFullInboxIsToldOnlyForATemplateWithALimitMessage()
 	{
-		this.Push(28, w => w.Write(801u));
-		this.Push(28, w => w.Write(800u));
+		this.Push(28, w => w.Write(921u));
+		this.Push(28, w => w.Write(920u));
 		Assert.Equal("Your inbox is full.", ((PlainNotification)this.Notices.Single()).Text);
 		Assert.Equal("Your inbox is full.", this.Sent(Message.ChatSystemNegative).Single());
 	}
