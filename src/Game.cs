@@ -5,8 +5,8 @@ using Gui;
 using UnityEngine;
 
 /// <summary>
-/// The client's start: Awake reads the settings and creates the client's parts and protocols, Start connects to
-/// the game server, Update pumps the connection.
+/// The client's start: Awake reads the settings and creates the client's parts and protocols,
+/// Start connects to the game server, Update pumps the connections and the per-frame parts.
 /// </summary>
 public class Game : MonoBehaviour
 {
