@@ -19,16 +19,21 @@ public class BgoProtocolReader : BinaryReader
 	}
 
 	/// <summary>
-	/// A UInt16 count, then that many UInt32s.
+	/// A list is a UInt16 count, then that many elements, each read by readElement.
 	/// </summary>
-	public List<uint> ReadUInt32List()
+	public List<T> ReadCounted<T>(Func<T> readElement)
 	{
-		var list = new List<uint>();
+		var list = new List<T>();
 		for (int count = this.ReadUInt16(); count > 0; count--)
 		{
-			list.Add(this.ReadUInt32());
+			list.Add(readElement());
 		}
 		return list;
+	}
+
+	public List<uint> ReadUInt32List()
+	{
+		return this.ReadCounted(this.ReadUInt32);
 	}
 
 	/// <summary>
@@ -48,15 +53,10 @@ public class BgoProtocolReader : BinaryReader
 	}
 
 	/// <summary>
-	/// A UInt16 count, then per task its byte type, UInt32 progress and UInt32 goal.
+	/// Per task its byte type, UInt32 progress and UInt32 goal.
 	/// </summary>
 	public List<SectorEventTask> ReadEventTaskList()
 	{
-		var tasks = new List<SectorEventTask>();
-		for (int count = this.ReadUInt16(); count > 0; count--)
-		{
-			tasks.Add(new SectorEventTask(this.ReadByte(), this.ReadUInt32(), this.ReadUInt32()));
-		}
-		return tasks;
+		return this.ReadCounted(() => new SectorEventTask(this.ReadByte(), this.ReadUInt32(), this.ReadUInt32()));
 	}
 }

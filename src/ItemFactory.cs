@@ -19,11 +19,6 @@ public static class ItemFactory
 
 	public static List<T> ReadList<T>(BgoProtocolReader br) where T : ShipItem
 	{
-		var list = new List<T>();
-		for (int count = br.ReadUInt16(); count > 0; count--)
-		{
-			list.Add((T)ReadItem(br));
-		}
-		return list;
+		return br.ReadCounted(() => (T)ReadItem(br));
 	}
 }

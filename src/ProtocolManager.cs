@@ -99,7 +99,7 @@ public class ProtocolManager
 	{
 		while (this.client != null && this.buffer.Count >= 4)
 		{
-			int length = BitConverter.ToInt32(this.buffer.ToArray(), 0);
+			int length = BitConverter.ToInt32(this.buffer.GetRange(0, 4).ToArray(), 0);
 			if (this.buffer.Count < 4 + length)
 			{
 				return;
