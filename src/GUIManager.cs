@@ -14,6 +14,11 @@ namespace Gui
 			this.Panels.Add(panel);
 		}
 
+		public void RemovePanel(GuiPanel panel)
+		{
+			this.Panels.Remove(panel);
+		}
+
 		public void Update()
 		{
 			foreach (GuiPanel panel in this.Panels.ToArray())

@@ -1,7 +1,7 @@
 namespace Gui
 {
 	/// <summary>
-	/// A panel shown on its own by the GUI manager, with a close button.
+	/// A panel shown on its own by the GUI manager, with a close button that takes it out.
 	/// </summary>
 	public class GuiDialog : GuiPanel
 	{
@@ -10,6 +10,7 @@ namespace Gui
 		public GuiDialog()
 		{
 			this.AddChild(this.CloseButton);
+			this.CloseButton.Pressed = () => Game.GUIManager.RemovePanel(this);
 		}
 
 		/// <summary>

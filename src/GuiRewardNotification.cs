@@ -16,5 +16,6 @@ public class GuiRewardNotification : GuiDialog
 		this.Text = text;
 		this.Items = items;
 		this.OnClose = onClose;
+		this.CloseButton.Pressed += this.OnClose;
 	}
 }

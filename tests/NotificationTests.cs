@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Gui;
 using UnityEngine;
 using Xunit;
 
@@ -28,9 +29,10 @@ public class NotificationTests : LoginTests
 		Host.Frame(0.1f);
 	}
 
+	// Presses the close button of the one dialog shown.
 	private void Close()
 	{
-		Game.GUIManager.Panels.Clear();
+		((GuiDialog)Game.GUIManager.Panels.Single()).CloseButton.Pressed();
 		Host.Frame(0.1f);
 	}
 
@@ -129,6 +131,12 @@ public class NotificationTests : LoginTests
 		var popup = Game.GUIManager.Panels.OfType<GuiDeathPopup>().Single();
 		Assert.Equal(("Welcome Reward", 25u), (popup.Card.Name, popup.Discount));
 		Assert.Equal((100u, 501u), (((ItemCountable)popup.Reward.Items[0]).Count, popup.Reward.Items[1].CardGUID));
+
+		bool waitingRan = false;
+		Game.DelayedActions.Add(() => waitingRan = true);
+		dialog.CloseButton.Pressed();
+		Assert.True(waitingRan);
+		Assert.Equal(new GuiPanel[] { toast, popup }, Game.GUIManager.Panels);
 	}
 
 	[Theory]
