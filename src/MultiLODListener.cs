@@ -15,6 +15,6 @@ public class MultiLODListener : LODListener
 
 	protected virtual void Reset()
 	{
-		this.levelLimits = new float[1];
+		this.LevelLimits = new float[1];
 	}
 }

@@ -74,6 +74,19 @@ public class LodTests : EngineTest
 	}
 
 	[Fact]
+	public void TheLimitThatTheEditorsResetGivesIsKeptByAwake()
+	{
+		GameObject go = Inactive("ship");
+		go.transform.position = new Vector3(0, 0, 3000);
+		var levels = go.AddComponent<Levels>();
+		EditorReset(levels);
+		go.AddComponent<LODScript>().Listeners = new LODListener[] { levels };
+		go.SetActive(true);
+		Run(0.2f);
+		Assert.Equal(1, levels.Level);
+	}
+
+	[Fact]
 	public void LodScriptPassesAChangedScaleToItsListeners()
 	{
 		var (_, levels) = Lod(new Vector3(0, 0, 1500), new SpaceObject { Scale = 2f });
