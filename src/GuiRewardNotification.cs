@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Gui;
 
 /// <summary>
-/// A dialog of items received, under a text; OnClose is what its closing runs.
+/// A dialog of items received, under a text (localized); OnClose is what its closing runs.
 /// </summary>
 public class GuiRewardNotification : GuiDialog
 {
@@ -13,7 +13,7 @@ public class GuiRewardNotification : GuiDialog
 
 	public GuiRewardNotification(string text, List<ShipItem> items, Action onClose)
 	{
-		this.Text = text;
+		this.Text = BsgoLocalization.Get(text);
 		this.Items = items;
 		this.OnClose = onClose;
 		this.CloseButton.Pressed += this.OnClose;

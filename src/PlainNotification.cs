@@ -1,5 +1,5 @@
 /// <summary>
-/// An on-screen notice: a text shown as it is given.
+/// An on-screen notice: a text, or the localized text of a key.
 /// </summary>
 public class PlainNotification
 {
@@ -8,7 +8,7 @@ public class PlainNotification
 
 	public PlainNotification(string text, NotificationCategory category)
 	{
-		this.Text = text;
+		this.Text = Gui.BsgoLocalization.Get(text);
 		this.Category = category;
 	}
 }

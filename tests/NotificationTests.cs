@@ -127,7 +127,7 @@ public class NotificationTests : LoginTests
 		var toast = Game.GUIManager.Panels.OfType<GuiRewardToast>().Single();
 		Assert.Equal(("Welcome Reward", 2), (toast.Card.Name, toast.Items.Count));
 		var dialog = Game.GUIManager.Panels.OfType<GuiRewardNotification>().Single();
-		Assert.Equal(("%$bgo.notif.augment_loot_item%", 501u), (dialog.Text, dialog.Items[1].CardGUID));
+		Assert.Equal(("You have received augments:", 501u), (dialog.Text, dialog.Items[1].CardGUID));
 		var popup = Game.GUIManager.Panels.OfType<GuiDeathPopup>().Single();
 		Assert.Equal(("Welcome Reward", 25u), (popup.Card.Name, popup.Discount));
 		Assert.Equal((100u, 501u), (((ItemCountable)popup.Reward.Items[0]).Count, popup.Reward.Items[1].CardGUID));
@@ -185,7 +185,7 @@ public class NotificationTests : LoginTests
 		Assert.Equal((500u, 5u, 3f), (first.Item.CardGUID, first.Item.Count, first.Bonuses[LootBonusType.Guild]));
 		Assert.Null(((LootResourceNotification)this.Notices[1]).Bonuses);
 		Assert.Equal(SpecialAction.TechnologyFound, ((SpecialActionNotification)this.Notices[2]).Action);
-		Assert.Equal("bgo.loot_message.full_hold", ((PlainNotification)this.Notices[3]).Text);
+		Assert.Equal("Your hold is full.", ((PlainNotification)this.Notices[3]).Text);
 	}
 
 	[Fact]
