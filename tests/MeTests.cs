@@ -71,11 +71,13 @@ public class MeTests : LoginTests
 		apollo.SetMyTarget();
 		Assert.Same(ship, this.me.CurrentTarget);
 
-		var ability = new ShipAbility { SlotId = 3 };
-		this.me.ActiveShip.Card.ImmutableSlots.Add(new Paperdolls.PaperdollServerData.ShipImmutableSlot { SlotId = 3, Ability = ability });
 		this.me.Follow();
-		var (protocol, type, cast) = this.Server.Receive();
-		Assert.Equal((2, 1, 3, 1, 77u), (protocol, type, cast.ReadUInt16(), cast.ReadUInt16(), cast.ReadUInt32()));
+		this.me.Follow(78);
+		foreach (uint id in new[] { 77u, 78u })
+		{
+			var (protocol, type, cast) = this.Server.Receive();
+			Assert.Equal((2, 1, 1, 1, id), (protocol, type, cast.ReadUInt16(), cast.ReadUInt16(), cast.ReadUInt32()));
+		}
 		ship.Dead = true;
 		Assert.Null(this.me.CurrentTarget);
 
