@@ -92,9 +92,9 @@ public class Body : MultiLODListener
 			SendMessage("OnRendererNulled", SendMessageOptions.DontRequireReceiver);
 		}
 
-		// A Level at or past Renderers.Length leaves nothing visible, which hides the object
-		// beyond its last limit.
-		if (Level < Renderers.Length)
+		// A Level at or past Renderers.Length, or an empty slot, leaves nothing visible, which hides
+		// the object beyond its last limit.
+		if (Level < Renderers.Length && Renderers[Level] != null)
 		{
 			UpdateRendersAndChilderen(Renderers[Level],true);
 			activeRenderer = Renderers[Level];

@@ -82,6 +82,7 @@ public class LODListener : ModelScript
 		if (this.sqrDistances == null)
 		{
 			Debug.Log("Null on " + this);
+			return;
 		}
 
 		var newLevel = this.sqrDistances.Length;
@@ -102,6 +103,7 @@ public class LODListener : ModelScript
 	protected virtual void OnScaleChanged()
 	{
 		this.CalculateSqrDistances();
+		this.OnDistanceChanged();
 	}
 
 	private void CalculateSqrDistances()

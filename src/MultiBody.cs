@@ -51,7 +51,8 @@ public class MultiBody : MultiLODListener
         {
             foreach (Renderer rend in this.activeRenderers)
             {
-                rend.enabled = false;
+                if (rend != null)
+                    rend.enabled = false;
             }
             this.activeRenderers = null;
 
@@ -64,7 +65,8 @@ public class MultiBody : MultiLODListener
             this.activeRenderers = this.Renderers[this.Level].Elements;
             foreach (Renderer rend in this.activeRenderers)
             {
-                rend.enabled = true;
+                if (rend != null)
+                    rend.enabled = true;
             }
             // Receivers get the whole group. Revolving and Scanned use only its first element.
             this.SendMessage("OnRendererChanged", this.activeRenderers, SendMessageOptions.DontRequireReceiver);

@@ -66,6 +66,7 @@ public class BodyTests : EngineTest
 		EditorReset(body);
 		Assert.Equal(new Renderer[1], body.Renderers);
 		Assert.Equal(new[] { 1000f }, body.LevelLimits);
+		((GameObject)Object.Instantiate(body.gameObject)).GetComponent<Body>().SqrDistance = 10f;
 		var multi = Prefab(new GameObject("rocks")).AddComponent<MultiBody>();
 		EditorReset(multi);
 		Assert.Single(multi.Renderers);
@@ -83,6 +84,8 @@ public class BodyTests : EngineTest
 		lod1.transform.parent = prefab.transform;
 		AddRenderer("c", lod1);
 		EditorReset(Prefab(prefab).AddComponent<MultiBody>());
+		RendererArray[] groups = prefab.GetComponent<MultiBody>().Renderers;
+		groups[1] = new RendererArray(new[] { null, groups[1].Elements[0] });
 		prefab.AddComponent<RendererSpy>();
 		var go = (GameObject)Object.Instantiate(prefab);
 		var body = go.GetComponent<MultiBody>();

@@ -81,6 +81,7 @@ public class LodTests : EngineTest
 		var levels = go.AddComponent<Levels>();
 		EditorReset(levels);
 		go.AddComponent<LODScript>().Listeners = new LODListener[] { levels };
+		levels.SqrDistance = 1f;
 		go.SetActive(true);
 		Run(0.2f);
 		Assert.Equal(1, levels.Level);
@@ -120,6 +121,6 @@ public class LodTests : EngineTest
 		LODListener.ViewDistance = 0f;
 		levels.SqrDistance = 3001f * 3001f;
 		Assert.Equal(1, levels.Level);
-		Assert.Equal(5, levels.Changes);
+		Assert.Equal(6, levels.Changes);
 	}
 }
