@@ -162,7 +162,7 @@ public class Me
 	public void Follow()
 	{
 		var followSlot = GetFollowSlot();
-		if (followSlot.Ability != null)
+		if (followSlot != null && followSlot.Ability != null)
 		{
 			followSlot.Ability.Cast();
 		}
@@ -172,7 +172,8 @@ public class Me
 	public void Follow(uint objectId)
 	{
 		var followSlot = GetFollowSlot();
-		GameProtocol.GetProtocol().CastImmutableSlotAbility(followSlot.SlotId, new [] {objectId});
+		if (followSlot != null)
+			GameProtocol.GetProtocol().CastImmutableSlotAbility(followSlot.SlotId, new [] {objectId});
 	}
 
 	/// <summary>

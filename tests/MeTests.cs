@@ -78,6 +78,9 @@ public class MeTests : LoginTests
 			var (protocol, type, cast) = this.Server.Receive();
 			Assert.Equal((2, 1, 1, 1, id), (protocol, type, cast.ReadUInt16(), cast.ReadUInt16(), cast.ReadUInt32()));
 		}
+		this.me.ActiveShip.Card.ImmutableSlots.Clear();
+		this.me.Follow();
+		this.me.Follow(78);
 		ship.Dead = true;
 		Assert.Null(this.me.CurrentTarget);
 
