@@ -123,18 +123,19 @@ public class GuiFriendInvites : GuiDialog
             rewardItem.GUICard.IsLoaded.AddHandler(() => queue.SetTooltip(rewardItem));
 
         AddChild(queue, pos);
+        if (rewardItem == null)
+            return;
 
         GuiPanel prev = null;
         for (int j = 0; j < rewardItem.Items.Count; j++)
             if (dictionary.ContainsKey(rewardItem.Items[j].ItemGUICard.FrameIndex))
             {
-                dictionary[rewardItem.Items[j].ItemGUICard.FrameIndex]++;
-                dictionary[rewardItem.Items[j].ItemGUICard.FrameIndex] += (int)(rewardItem.Items[j] as ItemCountable).Count;
+                dictionary[rewardItem.Items[j].ItemGUICard.FrameIndex] += (int)((rewardItem.Items[j] as ItemCountable)?.Count ?? 1);
             }
             else
             {
                 dictionary.Add(rewardItem.Items[j].ItemGUICard.FrameIndex, 0);
-                dictionary[rewardItem.Items[j].ItemGUICard.FrameIndex] += (int)(rewardItem.Items[j] as ItemCountable).Count;
+                dictionary[rewardItem.Items[j].ItemGUICard.FrameIndex] += (int)((rewardItem.Items[j] as ItemCountable)?.Count ?? 1);
             }
 
         for (int i = 0; i < rewardItem.Items.Count; i++)

@@ -41,6 +41,7 @@ public class GuiFriendInvitesTests : LoginTests
 	public void OpeningThePageBuildsItAndAsksTheServerForTheRecruitLevel()
 	{
 		Game.Me.Friends.RequiredRecruitLevel = 5;
+		((RewardCard)Game.Catalogue.FetchCard(703, CardView.Reward)).Items[1] = new ShipItem { CardGUID = 501 };
 		GuiFriendInvites page = this.Open();
 
 		var (protocol, type, _) = this.Server.Receive();
