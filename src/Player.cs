@@ -335,7 +335,7 @@ public class Player
 			return "(CM) " + origName;
 
 		if ((Roles & BgoAdminRoles.Mod) == BgoAdminRoles.Mod)
-			return "(MOD)" + origName;
+			return "(MOD) " + origName;
 		
 		return origName;
 	}

@@ -154,7 +154,7 @@ public class PlayerDataTests : LoginTests
 		apollo.Roles = BgoAdminRoles.Mod | BgoAdminRoles.Developer;
 		Assert.Equal("(DEV) Jonas", apollo.GetTaggedName("Jonas"));
 		apollo.Roles = BgoAdminRoles.Mod;
-		Assert.Equal("(MOD)Jonas", apollo.GetTaggedName("Jonas"));
+		Assert.Equal("(MOD) Jonas", apollo.GetTaggedName("Jonas"));
 
 		var ship = new PlayerShip();
 		ship.SetModel(new GameObject("viper"));
