@@ -44,8 +44,8 @@ public class Modules : SingleLODListener
 	IEnumerator BuildModules()
 	{
 		// Stops a repeated EnableModules from duplicating instances. RemoveModules empties the
-		// list so they can be built again.
-		if (moduleInstances.Count > 0)
+		// list so they can be built again. Without a ship (an editor level) nothing is built.
+		if (moduleInstances.Count > 0 || ship == null)
 		{
 			yield break;
 		}
