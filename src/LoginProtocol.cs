@@ -103,10 +103,8 @@ public class LoginProtocol : BgoProtocol
                 }
                 else
                 {
-                    // This text only reports the mismatch. The literal revision shown here is
-                    // separate from whatever CheckServer compares against.
                     string msg = "Wrong protocol rev." + Game.ServerRevision + ", support only rev." +
-                                      4578u + "\nTry to update client.";
+                                      LoginLevel.SupportedRevision + "\nTry to update client.";
                     Game.GetProtocolManager().Disconnect(msg);
                 }
                 break;
