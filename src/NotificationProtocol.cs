@@ -141,16 +141,16 @@ public class NotificationProtocol : BgoProtocol
                     byte fortificationLevel = br.ReadByte();
                     SectorFortificationChangeType changeType = (SectorFortificationChangeType)br.ReadByte();
 
-                    GUICard sectorCardVar = (GUICard)Game.Catalogue.FetchCard(sectorCardGuid, CardView.GUI);
-                    sectorCardVar.IsLoaded.AddHandler(() => FacadeFactory.GetInstance().SendMessage(Message.ShowOnScreenNotification, new SectorFortificationLevelNotification(outpostFaction, sectorCardVar, fortificationLevel, changeType)));
+                    GUICard sectorCard = (GUICard)Game.Catalogue.FetchCard(sectorCardGuid, CardView.GUI);
+                    sectorCard.IsLoaded.AddHandler(() => FacadeFactory.GetInstance().SendMessage(Message.ShowOnScreenNotification, new SectorFortificationLevelNotification(outpostFaction, sectorCard, fortificationLevel, changeType)));
                 }
                 break;
 
             case Reply.HeavyFight:
                 if (SpaceLevel.GetLevel() == null || !SpaceLevel.GetLevel().IsStory)
                 {
-                    uint guiCardGuidVar = br.ReadGUID();
-                    GUICard heavyFightCard = (GUICard)Game.Catalogue.FetchCard(guiCardGuidVar, CardView.GUI);
+                    uint guiCardGuid = br.ReadGUID();
+                    GUICard heavyFightCard = (GUICard)Game.Catalogue.FetchCard(guiCardGuid, CardView.GUI);
                     heavyFightCard.IsLoaded.AddHandler(() => FacadeFactory.GetInstance().SendMessage(Message.ShowOnScreenNotification, new HeavyFightNotification(heavyFightCard)));
                 }
                 break;
@@ -229,10 +229,10 @@ public class NotificationProtocol : BgoProtocol
 
             case Reply.AugmentItem:
                 List<ShipItem> itemList = ItemFactory.ReadList<ShipItem>(br);
-                // A one-element array serves as a counter shared by all the lambdas. The dialog is
-                // registered once, by whichever handler brings the count up to itemCount. An empty
-                // list registers no handlers and shows no dialog.
-                int[] loadedItemCount = new int[1] { 0 };
+                // The counter is shared by all the lambdas. The dialog is registered once, by
+                // whichever handler brings the count up to itemCount. An empty list registers no
+                // handlers and shows no dialog.
+                int loadedItemCount = 0;
                 int itemCount = itemList.Count;
 
                 foreach (ShipItem shipItem in itemList)
@@ -240,8 +240,8 @@ public class NotificationProtocol : BgoProtocol
                     shipItem.ItemGUICard.IsLoaded.AddHandler(
                         () =>
                         {
-                            loadedItemCount[0]++;
-                            if(loadedItemCount[0] == itemCount)
+                            loadedItemCount++;
+                            if(loadedItemCount == itemCount)
                             {
                                 Game.RegisterDialog(
                                     new GuiRewardNotification(
