@@ -18,8 +18,8 @@ public class ChatProtocol
     {
         get
         {
-            if (s != null)
-                return s.Connected;
+            if (socket != null)
+                return socket.Connected;
             else
                 return false;
         }
@@ -32,7 +32,7 @@ public class ChatProtocol
     /// </summary>
     private static bool showWelcomeMessage;
 
-    private Socket s;
+    private Socket socket;
     private byte eofMsgCode;
 
     private List<byte> buffer;
@@ -47,7 +47,7 @@ public class ChatProtocol
     /// Maps each known channel to its server room id. It is filled only from server messages
     /// (fleet, system/open and dynamic room updates), and a channel missing here cannot be sent to.
     /// </summary>
-    private Dictionary<Chat.ChannelName, int> id = new Dictionary<Chat.ChannelName, int>();
+    private Dictionary<Chat.ChannelName, int> roomIds = new Dictionary<Chat.ChannelName, int>();
 
     /// <summary>
     /// In outgoing text each separator character is replaced by its name, and incoming text is
@@ -119,7 +119,7 @@ public class ChatProtocol
             {
                 Log.Add("chat protocol: trying to establish connection to a server...");
             }
-            s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             
             if (IsDebug) Log.Add("Chat url: " + Game.Me.ChatserverUrl);
 
@@ -127,9 +127,9 @@ public class ChatProtocol
 
             Int32 port = 27061;
 
-            s.Connect(ip, port);            
+            socket.Connect(ip, port);            
             
-            if (!s.Connected)
+            if (!socket.Connected)
                 Game.ChatStorage.Danger(Gui.BsgoLocalization.Get("%$bgo.chat.message_protocol_connection_failure%"));
 
 
@@ -153,11 +153,11 @@ public class ChatProtocol
 
     public void Disconnect()
     {
-        // Update and SendString both check IsConnected first, so clearing s and buffer here stops
-        // them.
-        if (s != null)
-            s.Close();
-        s = null;
+        // Update and SendString both check IsConnected first, so clearing socket and buffer here
+        // stops them.
+        if (socket != null)
+            socket.Close();
+        socket = null;
         buffer = null;
     }
 
@@ -193,10 +193,10 @@ public class ChatProtocol
 
     private void SendJoinRoom(Chat.ChannelName channel)
     {
-        if (id.ContainsKey(channel))
+        if (roomIds.ContainsKey(channel))
         {
             // The room id carries a trailing '@', as in "bz%-1%42@".
-            SendString("bz%-1%" + id[channel].ToString() + "@");
+            SendString("bz%-1%" + roomIds[channel].ToString() + "@");
         }
         else
         {
@@ -216,7 +216,7 @@ public class ChatProtocol
             Game.ChatStorage.Danger(Gui.BsgoLocalization.Get("%$bgo.chat.message_protocol_unavailable%", channel));
             return;
         }
-        if (!id.ContainsKey(channel))
+        if (!roomIds.ContainsKey(channel))
         {
             if (channel == Chat.ChannelName.Squadron)
             {
@@ -240,7 +240,7 @@ public class ChatProtocol
         {
             if (!Game.Me.Hold.HaveConsumableToActivate("consumable_radio"))
             {
-                if (!id.ContainsKey(channel))
+                if (!roomIds.ContainsKey(channel))
                 {
                     Log.Add("Fleet channel not found, this signals about protocol error");
                     Game.ChatStorage.Danger(Gui.BsgoLocalization.Get("%$bgo.etc.room_is_unavailable%", channel));
@@ -250,12 +250,12 @@ public class ChatProtocol
             }
         }
 
-        foreach (Chat.ChannelName ch in id.Keys)
+        foreach (Chat.ChannelName ch in roomIds.Keys)
         {
             if (ch == channel)
             {
                 // Wire form: "a%<room id>%<encoded text>@".
-                SendString("a%" + id[ch].ToString() + "%" + EncodeText(text) + "@");
+                SendString("a%" + roomIds[ch].ToString() + "%" + EncodeText(text) + "@");
                 break;
             }
         }
@@ -272,11 +272,11 @@ public class ChatProtocol
     /// </summary>
     public void SendTextWhisper(string userName, string text, Chat.ChannelName channel)
     {
-        foreach (Chat.ChannelName ch in id.Keys)
+        foreach (Chat.ChannelName ch in roomIds.Keys)
         {
             if (ch == channel)
             {
-                SendString("a%" + id[ch].ToString() + "%/w " + userName + " " + EncodeText(text) + "@");
+                SendString("a%" + roomIds[ch].ToString() + "%/w " + userName + " " + EncodeText(text) + "@");
                 return;
             }
         }
@@ -321,7 +321,7 @@ public class ChatProtocol
             str += "\n";//0A
             byte[] b = System.Text.Encoding.UTF8.GetBytes(str);
             // A short send is only logged; the remaining bytes are not resent.
-            if (s.Send(b) != b.Length)
+            if (socket.Send(b) != b.Length)
                 Log.Add("bytes send to server is less, than length of buffer");
         }
         catch (Exception exc)
@@ -338,11 +338,11 @@ public class ChatProtocol
     {
         if (!IsConnected) return;
 
-        int available = s.Available;
+        int available = socket.Available;
         if (available > 0)
         {
             byte[] receiveBufferPortion = new byte[available];
-            int numberOfBytesReceived = s.Receive(receiveBufferPortion, available, SocketFlags.None);
+            int numberOfBytesReceived = socket.Receive(receiveBufferPortion, available, SocketFlags.None);
             for (int i = 0; i < numberOfBytesReceived; i++)
             {
                 // Zero bytes are dropped before framing.
@@ -366,12 +366,12 @@ public class ChatProtocol
                     if (buffer[i] == eofMsgCode)
                     {
                         eofPosition = i;
-                        byte[] sb = new byte[eofPosition + 1];
+                        byte[] frame = new byte[eofPosition + 1];
 
-                        buffer.CopyTo(0, sb, 0, eofPosition + 1);
+                        buffer.CopyTo(0, frame, 0, eofPosition + 1);
 
                         buffer.RemoveRange(0, eofPosition + 1);
-                        message = System.Text.Encoding.UTF8.GetString(sb);
+                        message = System.Text.Encoding.UTF8.GetString(frame);
 
                         if (IsDebug)
                         {
@@ -445,15 +445,15 @@ public class ChatProtocol
                     ChatFleetChannelUpdate m = (ChatFleetChannelUpdate)msg;
                     // Removed before Add because Dictionary.Add throws on an existing key. A null
                     // side leaves that channel without a room, and SendJoinRoom then only logs it.
-                    id.Remove(Chat.ChannelName.FleetLocal);
-                    id.Remove(Chat.ChannelName.FleetGlobal);
+                    roomIds.Remove(Chat.ChannelName.FleetLocal);
+                    roomIds.Remove(Chat.ChannelName.FleetGlobal);
                     if (m.Local != null)
                     {
-                        id.Add(Chat.ChannelName.FleetLocal, m.Local.id);
+                        roomIds.Add(Chat.ChannelName.FleetLocal, m.Local.id);
                     }
                     if (m.Global != null)
                     {
-                        id.Add(Chat.ChannelName.FleetGlobal, m.Global.id);
+                        roomIds.Add(Chat.ChannelName.FleetGlobal, m.Global.id);
                     }
                     SendJoinRoom(Chat.ChannelName.FleetLocal);
                     SendJoinRoom(Chat.ChannelName.FleetGlobal);
@@ -466,13 +466,13 @@ public class ChatProtocol
                     // Returning here skips the rest of OnMessage, just as break would.
                     if (Game.Me.Friends.IsIgnored(m.userName))
                         return;
-                    if (id.ContainsValue(m.roomId))
+                    if (roomIds.ContainsValue(m.roomId))
                     {
                         // The placeholder only satisfies definite assignment; the ContainsValue
                         // check guarantees the loop replaces it. If several channels share the
                         // room id, the last one enumerated wins.
                         Chat.ChannelName ch = new Chat.ChannelName(-1, "this is for compiler");
-                        foreach (KeyValuePair<Chat.ChannelName, int> pair in id)
+                        foreach (KeyValuePair<Chat.ChannelName, int> pair in roomIds)
                         {
                             if (pair.Value == m.roomId)
                             {
@@ -490,10 +490,10 @@ public class ChatProtocol
                     if (Game.Me.Friends.IsIgnored(m.userName))
                         return;
 
-                    if (id.ContainsValue(m.roomId))
+                    if (roomIds.ContainsValue(m.roomId))
                     {
                         Chat.ChannelName ch = new Chat.ChannelName(-1, "this is for compiler");
-                        foreach (KeyValuePair<Chat.ChannelName, int> pair in id)
+                        foreach (KeyValuePair<Chat.ChannelName, int> pair in roomIds)
                         {
                             if (pair.Value == m.roomId)
                             {
@@ -511,10 +511,10 @@ public class ChatProtocol
                     if (Game.Me.Friends.IsIgnored(m.userName))
                         return;
 
-                    if (id.ContainsValue(m.roomId))
+                    if (roomIds.ContainsValue(m.roomId))
                     {
                         Chat.ChannelName ch = new Chat.ChannelName(-1, "this is for compiler");
-                        foreach (KeyValuePair<Chat.ChannelName, int> pair in id)
+                        foreach (KeyValuePair<Chat.ChannelName, int> pair in roomIds)
                         {
                             if (pair.Value == m.roomId)
                             {
@@ -578,25 +578,25 @@ public class ChatProtocol
                     ChatSystemOpenChannelsUpdate m = (ChatSystemOpenChannelsUpdate)msg;
                     // Cleared first for the same reason as the fleet update: Add throws on an
                     // existing key.
-                    id.Remove(Chat.ChannelName.OpenLocal);
-                    id.Remove(Chat.ChannelName.SystemLocal);
-                    id.Remove(Chat.ChannelName.OpenGlobal);
-                    id.Remove(Chat.ChannelName.SystemGlobal);
+                    roomIds.Remove(Chat.ChannelName.OpenLocal);
+                    roomIds.Remove(Chat.ChannelName.SystemLocal);
+                    roomIds.Remove(Chat.ChannelName.OpenGlobal);
+                    roomIds.Remove(Chat.ChannelName.SystemGlobal);
                     if (m.SystemLocal != null)
                     {
-                        id.Add(Chat.ChannelName.SystemLocal, m.SystemLocal.id);
+                        roomIds.Add(Chat.ChannelName.SystemLocal, m.SystemLocal.id);
                     }
                     if (m.SystemGlobal != null)
                     {
-                        id.Add(Chat.ChannelName.SystemGlobal, m.SystemGlobal.id);
+                        roomIds.Add(Chat.ChannelName.SystemGlobal, m.SystemGlobal.id);
                     }
                     if (m.OpenLocal != null)
                     {
-                        id.Add(Chat.ChannelName.OpenLocal, m.OpenLocal.id);
+                        roomIds.Add(Chat.ChannelName.OpenLocal, m.OpenLocal.id);
                     }
                     if (m.OpenGlobal != null)
                     {
-                        id.Add(Chat.ChannelName.OpenGlobal, m.OpenGlobal.id);
+                        roomIds.Add(Chat.ChannelName.OpenGlobal, m.OpenGlobal.id);
                     }
                     if (IsDebug)
                     {
@@ -654,12 +654,12 @@ public class ChatProtocol
                     // arrive before a new room of the same kind.
                     if (roomType.Contains("squadron"))
                     {
-                        id.Add(Chat.ChannelName.Squadron, m.roomID);
+                        roomIds.Add(Chat.ChannelName.Squadron, m.roomID);
                     }
                     else if (roomType.Contains("officers"))
-                        id.Add(Chat.ChannelName.Officer, m.roomID);
+                        roomIds.Add(Chat.ChannelName.Officer, m.roomID);
                     else if (roomType.Contains("wing"))
-                        id.Add(Chat.ChannelName.Wing, m.roomID);
+                        roomIds.Add(Chat.ChannelName.Wing, m.roomID);
                     else
                         Game.ChatStorage.Danger(Gui.BsgoLocalization.Get("%$bgo.etc.incorrect_room_name%") + roomType);
 
@@ -670,11 +670,11 @@ public class ChatProtocol
                     ChatDynamicRoomClosed m = (ChatDynamicRoomClosed)msg;
                     // The break right after Remove is required. Changing the dictionary
                     // invalidates the enumerator, and the next iteration would throw.
-                    foreach (KeyValuePair<Chat.ChannelName, int> pair in id)
+                    foreach (KeyValuePair<Chat.ChannelName, int> pair in roomIds)
                     {
                         if (pair.Value == m.roomID)
                         {
-                            id.Remove(pair.Key);
+                            roomIds.Remove(pair.Key);
                             break;
                         }
                     }
