@@ -204,13 +204,13 @@ public class Me
 				ItemCountable cheapestConsumable = null;
 				for (int i = 0; i < Hold.Consumables.Count; ++i) 
 				{
-					ItemCountable number = (ItemCountable) Hold.Consumables[i];
-					if (number.Card.ConsumableType == slot.Ability.card.ConsumableType && number.Card.Tier == slot.Ability.card.ConsumableTier)
+					ItemCountable consumable = (ItemCountable) Hold.Consumables[i];
+					if (consumable.Card.ConsumableType == slot.Ability.card.ConsumableType && consumable.Card.Tier == slot.Ability.card.ConsumableTier)
 					{
 						// IsCheaper is strict, so on equal prices the earlier hold item is kept.
-						if (cheapestConsumable == null || IsCheaper(cheapestConsumable, number))
+						if (cheapestConsumable == null || IsCheaper(cheapestConsumable, consumable))
 						{
-							cheapestConsumable = number;
+							cheapestConsumable = consumable;
 						}
 					}
 				}
