@@ -44,10 +44,10 @@ public class Scanned : SingleLODListener
 			// surface.
 			this.scannedClone.transform.localScale = Vector3.one * 1.01f;
 
-            SpaceExposer expoer = SpaceExposer.GetInstance();
+            SpaceExposer exposer = SpaceExposer.GetInstance();
             // This copy keeps bump-map changes off the shared scan material. All child renderers
             // share it, so the last child with a bump map sets the texture.
-            Material mat = new Material(expoer.scanMaterial);
+            Material mat = new Material(exposer.scanMaterial);
 
 			if (_renderer.transform.childCount > 0)
 			{
