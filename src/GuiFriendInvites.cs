@@ -116,7 +116,7 @@ public class GuiFriendInvites : GuiDialog
     {
         // Keyed by the item's frame index, so items that share an icon collapse into a single
         // plate with a combined count.
-        Dictionary<ushort, int> dictionary = new Dictionary<ushort, int>();
+        Dictionary<ushort, int> countByFrameIndex = new Dictionary<ushort, int>();
         QueueHorizontal queue = new QueueHorizontal();
         queue.Size = new Vector2(265, 57);
         if (rewardItem != null)
@@ -128,21 +128,21 @@ public class GuiFriendInvites : GuiDialog
 
         GuiPanel prev = null;
         for (int j = 0; j < rewardItem.Items.Count; j++)
-            if (dictionary.ContainsKey(rewardItem.Items[j].ItemGUICard.FrameIndex))
+            if (countByFrameIndex.ContainsKey(rewardItem.Items[j].ItemGUICard.FrameIndex))
             {
-                dictionary[rewardItem.Items[j].ItemGUICard.FrameIndex] += (int)((rewardItem.Items[j] as ItemCountable)?.Count ?? 1);
+                countByFrameIndex[rewardItem.Items[j].ItemGUICard.FrameIndex] += (int)((rewardItem.Items[j] as ItemCountable)?.Count ?? 1);
             }
             else
             {
-                dictionary.Add(rewardItem.Items[j].ItemGUICard.FrameIndex, 0);
-                dictionary[rewardItem.Items[j].ItemGUICard.FrameIndex] += (int)((rewardItem.Items[j] as ItemCountable)?.Count ?? 1);
+                countByFrameIndex.Add(rewardItem.Items[j].ItemGUICard.FrameIndex, 0);
+                countByFrameIndex[rewardItem.Items[j].ItemGUICard.FrameIndex] += (int)((rewardItem.Items[j] as ItemCountable)?.Count ?? 1);
             }
 
         for (int i = 0; i < rewardItem.Items.Count; i++)
         {
             // The entry is removed once its plate is built, so later items with the same frame
             // index are skipped here.
-            if (!dictionary.ContainsKey(rewardItem.Items[i].ItemGUICard.FrameIndex))
+            if (!countByFrameIndex.ContainsKey(rewardItem.Items[i].ItemGUICard.FrameIndex))
                 continue;
 
             var itemPanel = new GuiPanel();
@@ -154,7 +154,7 @@ public class GuiFriendInvites : GuiDialog
             itemPanel.AddChild(atlas);
 
             // No more than two copies are drawn behind a plate, however large the count.
-            int count = Mathf.Min(2, dictionary[rewardItem.Items[i].ItemGUICard.FrameIndex]);
+            int count = Mathf.Min(2, countByFrameIndex[rewardItem.Items[i].ItemGUICard.FrameIndex]);
             for (int j = 0; j < count; j++)
             {
                 var innerPanel = new GuiPanel();
@@ -181,7 +181,7 @@ public class GuiFriendInvites : GuiDialog
             queue.AddChild(new GuiSpaceX(10));
 
             prev = itemPanel;
-            dictionary.Remove(rewardItem.Items[i].ItemGUICard.FrameIndex);
+            countByFrameIndex.Remove(rewardItem.Items[i].ItemGUICard.FrameIndex);
         }
     }
 
