@@ -30,7 +30,7 @@ public class Body : MultiLODListener
 
 		for (var i = 0; i < Renderers.Length; i++)
 		{
-			UpdateRendersAndChilderen(Renderers[i],false);
+			UpdateRenderersAndChildren(Renderers[i],false);
 		}
 	}
 
@@ -38,7 +38,7 @@ public class Body : MultiLODListener
 	/// Switches the renderer and every renderer below its transform together, so LOD meshes split
 	/// into child parts show and hide as one.
 	/// </summary>
-	private void UpdateRendersAndChilderen(Renderer render, bool isEnabled)
+	private void UpdateRenderersAndChildren(Renderer render, bool isEnabled)
 	{
 
 		if (null == render)
@@ -85,7 +85,7 @@ public class Body : MultiLODListener
 	{
 		if (activeRenderer != null)
 		{
-			UpdateRendersAndChilderen(activeRenderer,false);
+			UpdateRenderersAndChildren(activeRenderer,false);
 			activeRenderer = null;
 			// Components such as Revolving and Scanned drop their cached renderer when they get
 			// this message.
@@ -96,7 +96,7 @@ public class Body : MultiLODListener
 		// the object beyond its last limit.
 		if (Level < Renderers.Length && Renderers[Level] != null)
 		{
-			UpdateRendersAndChilderen(Renderers[Level],true);
+			UpdateRenderersAndChildren(Renderers[Level],true);
 			activeRenderer = Renderers[Level];
 			activeRenderer.enabled = true;
 			SendMessage("OnRendererChanged", new Renderer[] {activeRenderer}, SendMessageOptions.DontRequireReceiver);
